@@ -1,0 +1,7 @@
+namespace SydaVan
+{
+	public abstract class ToggleClass
+	{
+		public bool Enable;
+	}
+}
