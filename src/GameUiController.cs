@@ -9,6 +9,7 @@
  * must keep running for skills to be released.
  */
 using DG.Tweening;
+using Serialization;
 using SydaVan;
 using Sirenix.Serialization;
 using UnityEngine;

@@ -1,4 +1,5 @@
 using System;
+using ET;
 using UnityEngine;
 
 namespace SydaVan

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using ET;
 using SydaVan.Core;
 using UnityEngine;
 

@@ -1,0 +1,10 @@
+/// <summary>
+/// 战斗场景的类型
+/// </summary>
+public enum BattleSceneType
+{
+    None,
+    Task,
+    Tutorial,
+    Adventure
+}

@@ -1,0 +1,6 @@
+namespace SydaVan
+{
+    public class SkillComponent : Component
+    {
+    }
+}

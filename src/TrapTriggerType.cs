@@ -1,0 +1,10 @@
+/// <summary>
+/// 机关触发方式
+/// </summary>
+public enum TrapTriggerType
+{
+    None,
+    Loop,
+    NormalSwitch,
+    Interactive
+}

@@ -1,0 +1,59 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Gives each test a fresh engine, an empty PlayerPrefs folder and fresh game singletons.
+/// </summary>
+public static class TestEnv
+{
+    public static readonly string RepoRoot = FindRoot();
+
+    static string FindRoot()
+    {
+        string dir = AppDomain.CurrentDomain.BaseDirectory;
+        while (!File.Exists(Path.Combine(dir, "Game.csproj")))
+        {
+            dir = Path.GetDirectoryName(dir);
+        }
+        return dir;
+    }
+
+    /// <summary>resources: a folder under tests/Data, or null for the game's src/Resources.</summary>
+    public static void Fresh(string resources = null)
+    {
+        string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(prefs);
+        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_DIR", prefs);
+        Environment.SetEnvironmentVariable("UNITY_RESOURCES_DIR",
+            resources == null ? Path.Combine(RepoRoot, "src", "Resources") : Path.Combine(RepoRoot, "tests", "Data", resources));
+        EngineLoop.Reset();
+        foreach (Type type in new[] { typeof(ResourceManager), typeof(MessageManager), typeof(SchedulerManager), typeof(UserModel), typeof(GameModel) })
+        {
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
+            {
+                if (field.FieldType == type)
+                {
+                    field.SetValue(null, null);
+                }
+            }
+        }
+        UserModel.IsModelInited = false;
+    }
+}
+
+/// <summary>Records the messages it is sent.</summary>
+public class MessageLog : IMessageHandler
+{
+    public readonly System.Collections.Generic.List<string> Routes = new System.Collections.Generic.List<string>();
+    public string Name = "";
+
+    public void MessageCallbackHandler(string route, object msg)
+    {
+        Routes.Add(Name + route);
+    }
+}
