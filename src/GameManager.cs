@@ -25,13 +25,12 @@ public class GameManager : MonoBehaviour
     private bool mIsCountDown;
     private float mSecondTime;
 
+    /// <summary>
+    /// 难度在Awake里设置，单位在Start里按难度计算属性
+    /// </summary>
     private void Awake()
     {
         Instance = this;
-    }
-
-    private void Start()
-    {
         if (GameModel.Instance.mEnterSceneType == BattleSceneType.Adventure)
         {
             var adventure = StaticDataInterface.Adventure.GetAdventureData(GameModel.Instance.mTaskID, GameModel.Instance.mTaskIndex);
@@ -43,6 +42,10 @@ public class GameManager : MonoBehaviour
                 mIsCountDown = mCountDownTime > 0;
             }
         }
+    }
+
+    private void Start()
+    {
         BattleContext.Instance.OnEnemyClear += OnEnemyClear;
         BattleContext.Instance.OnSelfClear += OnPlayerLost;
         BattleContext.Instance.OnPlayerDead += OnPlayerLost;

@@ -40,6 +40,8 @@ public class StartScene : MonoBehaviour
 
         yield return null;
         UserModel.Instance.Init();
+        ReflashDataManager.Instance.Init();
+        WorldTimeManager.Instance.StartRefreshTime();
         //进入游戏
         EntryGame();
     }

@@ -57,3 +57,37 @@ public class MessageLog : IMessageHandler
         Routes.Add(Name + route);
     }
 }
+
+/// <summary>Starts the game as the host does: the StartScene scene, then Unity's runtime initializers.</summary>
+public static class GameRun
+{
+    public static void Start(string scene = "StartScene")
+    {
+        Scenes.Register();
+        EngineLoop.LoadSceneNow(scene);
+        EngineLoop.RunRuntimeInitializers(typeof(StartScene).Assembly);
+    }
+
+    /// <summary>Steps 1/60 s frames until done() holds; false if it does not within the limit.</summary>
+    public static bool StepUntil(System.Func<bool> done, int maxFrames = 600)
+    {
+        for (int i = 0; i < maxFrames && !done(); i++)
+        {
+            EngineLoop.Step(1 / 60f);
+        }
+        return done();
+    }
+
+    public static T Find<T>() where T : UnityEngine.Component
+    {
+        foreach (GameObject root in EngineLoop.RootObjects)
+        {
+            T found = root.GetComponentInChildren<T>();
+            if (found != null)
+            {
+                return found;
+            }
+        }
+        return null;
+    }
+}

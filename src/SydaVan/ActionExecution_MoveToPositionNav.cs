@@ -26,7 +26,6 @@ namespace SydaVan
             {
                 mAgent = mExecutor.mMotionComponent.mNavMeshAgent;
                 mAgent.speed = mMoveSpeed;
-                mAgent.isStopped = false;
             }
             mExecutor.mUnitViewComponent.PlayAnimation(AnimationType.Move, 1f);
             UpdateDest(mExecData.GetPosition(mExecutor, mActionData.mTargetPosition));
@@ -54,7 +53,7 @@ namespace SydaVan
             {
                 mExecutor.mUnitViewComponent.SetRotation(MathHelper.GetRotationByDirection(dxy));
             }
-            if (dxy.magnitude <= mMoveSpeed * dt || (mAgent != null && !mAgent.hasPath))
+            if (mAgent != null ? !mAgent.hasPath : dxy.magnitude <= mMoveSpeed * dt)
             {
                 if (mAgent == null)
                 {

@@ -3,8 +3,8 @@ using ET;
 namespace SydaVan
 {
     /// <summary>
-    /// 让执行单位释放技能。技能执行器结束，或技能提前调用FinishedAction时，本动作结束；
-    /// 提前完成的技能继续执行后摇。本动作被外部结束时，也结束仍在执行的技能。
+    /// 让执行单位释放技能，技能执行器销毁后本动作结束（技能提前FinishedAction时仍等到后摇结束，
+    /// 连招据此判断）。本动作被外部结束时，也结束仍在执行的技能。
     /// </summary>
     public class ActionExecution_ReleaseSkill : ActionExecutionEntity
     {
@@ -23,14 +23,17 @@ namespace SydaVan
             }
             mSkillExecution = skillAbility.CreateSkillExecution(mExecData.GetUnit(mActionData.mTargetUnit),
                 mExecData.GetPosition(mExecutor, mActionData.mPositionFinder));
-            ExecuteAsync().Coroutine();
+            mSkillExecution.BeginExecute().Coroutine();
         }
 
-        private async ETTask ExecuteAsync()
+        public override void Update(float dt)
         {
-            await mSkillExecution.BeginExecute();
-            mSkillExecution = null;
-            EndExecute();
+            base.Update(dt);
+            if (mSkillExecution != null && mSkillExecution.IsDisposed)
+            {
+                mSkillExecution = null;
+                EndExecute();
+            }
         }
 
         public override void InputAttack()

@@ -1,0 +1,110 @@
+// The scenes as Unity would hold them: one builder per scene, creating its objects and setting the
+// fields a scene sets in the inspector. EngineLoop holds Awake back until a builder returns.
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Scenes
+{
+    public static void Register()
+    {
+        EngineLoop.RegisterScene("StartScene", BuildStartScene);
+        EngineLoop.RegisterScene("TestScene", BuildTestScene);
+        // The battle scenes are those the Task and Adventure tables name in their SceneName column.
+        foreach (string name in new[] { Constant.TUTORIAL_SCENE_NAME, Constant.HOME_SCENE_NAME, "BattleScene1", "BattleScene2", "BattleScene3", "BattleScene4" })
+        {
+            EngineLoop.RegisterScene(name, () => BuildPlaceholderScene(name));
+        }
+    }
+
+    // Boot scene: the persistent managers, and the UI root whose children every later scene uses.
+    private static void BuildStartScene()
+    {
+        GameObject canvas = Ui("Canvas", null);
+        canvas.AddComponent<Canvas>();
+        canvas.AddComponent<StartScene>();
+
+        var dialogs = Ui("DialogManager", canvas.transform).AddComponent<DialogManager>();
+        dialogs.UI_CANVAS = canvas.GetComponent<Canvas>();
+
+        var loading = Ui("Loading", canvas.transform).AddComponent<LoadingComponent>();
+        loading.mRootNode = Ui("Root", loading.transform);
+        loading.mProgress = Ui("ProgressBar", loading.mRootNode.transform).AddComponent<ProgressBarComponent>();
+        loading.mProgress.progressBarWidth = 600f;
+        loading.mProgress.progressBar = Ui("Bar", loading.mProgress.transform).AddComponent<Image>();
+        loading.mProgress.progressBar.rectTransform.sizeDelta = new Vector2(0f, 30f);
+        loading.mProgress.percentText = Label("Percent", loading.mProgress.transform, "0%");
+        loading.mTipText = Label("Tip", loading.mRootNode.transform, "");
+        loading.mVersionText = Label("Version", loading.mRootNode.transform, "");
+
+        var circle = Ui("LoadingCricle", canvas.transform).AddComponent<LoadingCricleComponent>();
+        circle.rootNode = Ui("Root", circle.transform, false);
+        circle.cricle = Ui("Cricle", Ui("Spinner", circle.rootNode.transform, false).transform);
+        circle.cricle.AddComponent<Image>().fillAmount = 0.75f; // a radial-filled ring
+
+        var pop = Ui("Pop", canvas.transform).AddComponent<PopComponent>();
+        pop.rootNode = Ui("Root", pop.transform, false);
+        pop.Animation_eject = Ui("Panel", pop.rootNode.transform).transform;
+        pop.tittle = Label("Title", pop.Animation_eject, "Tip");
+        pop.content = Label("Content", pop.Animation_eject, "");
+        pop.textOk = Label("Text", Ui("OkButton", pop.Animation_eject).transform, "OK");
+        pop.cancelBtn = Ui("CancelButton", pop.Animation_eject);
+        pop.textCancel = Label("Text", pop.cancelBtn.transform, "Cancel");
+
+        var tips = Ui("Tips", canvas.transform).AddComponent<TipComponent>();
+        tips.mTipPrefab = Ui("Tip", tips.transform, false);
+        tips.mTipPrefab.transform.localPosition = new Vector3(0f, 200f, 0f);
+        ((RectTransform)tips.mTipPrefab.transform).sizeDelta = new Vector2(600f, 80f);
+        Label("TextName", tips.mTipPrefab.transform, "");
+
+        GameObject audio = new GameObject("AudioManager");
+        audio.AddComponent<AudioManager>().mBgmAudioSource = audio.AddComponent<AudioSource>();
+        new GameObject("InitializerComponent").AddComponent<InitializerComponent>();
+        new GameObject("SaveDataComponent").AddComponent<SaveDataComponent>();
+        new GameObject("CommonEvent").AddComponent<CommonEvent>();
+        new GameObject("WorldTimeManager").AddComponent<WorldTimeManager>();
+        var res = new GameObject("ResourcesLoad").AddComponent<ResourcesLoad>();
+        res.mDeadEffctPrefab = Resources.Load<GameObject>("Effect/DeadEffect");
+        res.mDeadAudio = Resources.Load<AudioClip>("Sound/dead");
+
+        GameObject transition = Ui("TransitionScene", null);
+        transition.AddComponent<Canvas>();
+        transition.AddComponent<TransitionScene>().mMask = Ui("Mask", transition.transform).AddComponent<Image>();
+
+        MainCamera();
+    }
+
+    // The joystick test needs a player unit and its battle set-up, which come with the scene content.
+    private static void BuildTestScene()
+    {
+        MainCamera();
+        new GameObject("TestScene");
+    }
+
+    // Tutorial, home and battle scenes: a camera and an object named after the scene, for now.
+    private static void BuildPlaceholderScene(string name)
+    {
+        MainCamera();
+        new GameObject(name);
+    }
+
+    private static void MainCamera()
+    {
+        new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+    }
+
+    private static GameObject Ui(string name, Transform parent, bool active = true)
+    {
+        var go = new GameObject(name);
+        go.AddComponent<RectTransform>();
+        go.transform.SetParent(parent, false);
+        go.SetActive(active);
+        return go;
+    }
+
+    private static Text Label(string name, Transform parent, string text)
+    {
+        Text label = Ui(name, parent).AddComponent<Text>();
+        label.text = text;
+        return label;
+    }
+}
