@@ -139,7 +139,7 @@ public static class GameFunction
     {
         Vector3 position = unit.mPosition;
         float distance = new Vector2(point.x - position.x, point.y - position.y).magnitude;
-        return distance - unit.mUnitViewComponent.GetRaduis();
+        return Mathf.Max(0, distance - unit.mUnitViewComponent.GetRaduis());
     }
 
     /// <summary>

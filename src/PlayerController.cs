@@ -68,8 +68,14 @@ public class PlayerController : CustomBehaviour
             mSkillExecution.InputAttack();
             return;
         }
+        // 普攻必须有目标
+        UnitEntity target = FindTarget();
+        if (target == null)
+        {
+            return;
+        }
         StopMove();
-        Release(unit.mNormalAttackSKill);
+        Release(unit.mNormalAttackSKill, target);
     }
 
     public void ReleaseSKill(string skillId)
@@ -89,7 +95,7 @@ public class PlayerController : CustomBehaviour
             mSkillExecution.EndExecute();
         }
         StopMove();
-        Release(skill);
+        Release(skill, FindTarget());
         skill.mCooldownTime = skill.mSkillData.ColdTime;
     }
 
@@ -123,13 +129,17 @@ public class PlayerController : CustomBehaviour
         mBlinkExecution.BeginExecute().Coroutine();
     }
 
+    private UnitEntity FindTarget()
+    {
+        return BattleContext.Instance.FindNearUnit(mPlayerUnit, GroupType.EnemyTeam, mAttackSearchRange);
+    }
+
     /// <summary>
-    /// 对最近的敌人（没有则向正前方）释放技能
+    /// 对目标（没有则向正前方）释放技能
     /// </summary>
-    private void Release(SkillAbilityEntity skill)
+    private void Release(SkillAbilityEntity skill, UnitEntity target)
     {
         var unit = mPlayerUnit;
-        UnitEntity target = BattleContext.Instance.FindNearUnit(unit, GroupType.EnemyTeam, mAttackSearchRange);
         Vector3 point = target != null
             ? target.mPosition
             : unit.mPosition + MathHelper.GetDirectionByRotation(unit.mUnitViewComponent.GetRotation());

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using SydaVan;
 using UnityEngine;
 using UnityEngine.UI;
@@ -15,7 +16,7 @@ public class WeaponDialog : BaseDialog
     public GameObject mWearButton;
     public GameObject mWearingRoot;
 
-    System.Collections.Generic.List<WeaponDataObject> mWeapons;
+    List<WeaponDataObject> mWeapons;
     int mIndex;
 
     void Start()
