@@ -96,4 +96,29 @@ public class FoundationTests
         manager.EmitMessage("r");
         Assert.Equal(2, second.Routes.Count);
     }
+
+    [Fact]
+    public void CsvRowsKeepQuotedCommasAndQuotes()
+    {
+        var reader = new CSVReader();
+        reader.LoadCSVFile("Key,Value\r\nA,\"x, \"\"y\"\"\"\r\nB,\r\n");
+        Assert.Equal(2, reader.GetRowCount());
+        Assert.Equal("x, \"y\"", reader.GetRow(0)["Value"]);
+        Assert.Equal("", reader.GetRow(1)["Value"]);
+        reader.LoadCSVFile("");
+        Assert.Equal(0, reader.GetRowCount());
+    }
+
+    [Fact]
+    public void DayIntervalsCountMidnightsInTheGivenZone()
+    {
+        long utc1530 = Utils.DateTimeToTimestamp(new System.DateTime(2026, 1, 1, 15, 30, 0));
+        Assert.Equal(new System.DateTimeOffset(2026, 1, 1, 15, 30, 0, System.TimeSpan.Zero).ToUnixTimeMilliseconds(), utc1530);
+        long twoHoursLater = utc1530 + 2 * 3600 * 1000L;
+        Assert.Equal(1, Utils.GetDaysInterval(twoHoursLater, utc1530, 8));
+        Assert.Equal(0, Utils.GetDaysInterval(twoHoursLater, utc1530, 0));
+        Assert.True(Utils.GetDaysInterval(utc1530, 0, 8) > 0);
+        Assert.Equal("01:01:05", Utils.GetTime(3665));
+        Assert.Equal("02:05", Utils.GetTime(125));
+    }
 }
