@@ -227,6 +227,17 @@ internal static class Program
         {
             Print(root.transform, 1);
         }
+        // The units in the field, and the player's power (the HUD does not show it).
+        foreach (SydaVan.UnitViewBase unit in EngineLoop.RootObjects.Select(r => r.GetComponent<SydaVan.UnitViewBase>()).Where(u => u != null && u.mUnitEntity != null))
+        {
+            Vector3 p = unit.transform.position;
+            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  unit {0} ({1:0.00}, {2:0.00}) hp {3}/{4}", unit.name, p.x, p.y, unit.mHp, unit.mMaxHp));
+        }
+        SelfPlayerController player = EngineLoop.RootObjects.Select(r => r.GetComponentInChildren<SelfPlayerController>()).FirstOrDefault(c => c != null);
+        if (player != null)
+        {
+            Console.WriteLine("  power " + player.Power);
+        }
     }
 
     private static void Print(Transform t, int depth)

@@ -1,5 +1,8 @@
 // The scenes as Unity would hold them: one builder per scene, creating its objects and setting the
 // fields a scene sets in the inspector. EngineLoop holds Awake back until a builder returns.
+using System.Collections;
+using System.Collections.Generic;
+using SydaVan;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -10,9 +13,10 @@ public static class Scenes
         EngineLoop.RegisterScene("StartScene", BuildStartScene);
         EngineLoop.RegisterScene("TestScene", BuildTestScene);
         // The battle scenes are those the Task and Adventure tables name in their SceneName column.
-        foreach (string name in new[] { Constant.TUTORIAL_SCENE_NAME, Constant.HOME_SCENE_NAME, "BattleScene1", "BattleScene2", "BattleScene3", "BattleScene4" })
+        EngineLoop.RegisterScene(Constant.HOME_SCENE_NAME, BuildHomeScene);
+        foreach (string name in new[] { Constant.TUTORIAL_SCENE_NAME, "BattleScene1", "BattleScene2", "BattleScene3", "BattleScene4" })
         {
-            EngineLoop.RegisterScene(name, () => BuildPlaceholderScene(name));
+            EngineLoop.RegisterScene(name, () => BuildBattleScene(name));
         }
     }
 
@@ -73,18 +77,85 @@ public static class Scenes
         MainCamera();
     }
 
-    // The joystick test needs a player unit and its battle set-up, which come with the scene content.
+    // The joystick test: the player unit with its battle set-up, driven by TestScene's own joystick.
     private static void BuildTestScene()
     {
-        MainCamera();
-        new GameObject("TestScene");
+        if (!UserModel.IsModelInited)
+        {
+            // Started on its own: the data StartScene would have loaded, and the saved user.
+            StaticDataInterface.PreInit();
+            ResourceManager.Instance.Init(new List<string> { "" }, new Dictionary<string, System.Type>
+            {
+                { "Data/Skill/", typeof(SkillDataObject) }, { "Data/Buff/", typeof(BuffDataObject) }, { "Data/Unit/", typeof(UnitDataObject) }
+            });
+            IEnumerator load = ResourceManager.Instance.LoadAllResource("");
+            while (load.MoveNext())
+            {
+            }
+            StaticDataInterface.Init();
+            UserModel.Instance.Init();
+        }
+        BattleSetUp();
+        var test = Ui("Canvas", null).AddComponent<TestScene>();
+        test.mJoystickRoot = Ui("JoystickRoot", test.transform);
+        test.mJoystickWidget = Resources.Load<GameObject>("UI/Widget/Joystick");
+        test.mPlayerCtrl = new GameObject("PlayerController").AddComponent<SelfPlayerController>();
     }
 
-    // Tutorial, home and battle scenes: a camera and an object named after the scene, for now.
-    private static void BuildPlaceholderScene(string name)
+    // Tutorial, home and battle scenes: the battle set-up, the HUD with its damage numbers, and
+    // two bandits except at home.
+    private static void BuildBattleScene(string name)
+    {
+        BattleSetUp();
+        if (name != Constant.HOME_SCENE_NAME)
+        {
+            Unit("Unit/Enemy_Bandit", "Bandit1", new Vector3(4f, 1f, 0f));
+            Unit("Unit/Enemy_Bandit", "Bandit2", new Vector3(4f, -1f, 0f));
+        }
+        GameObject hud = Object.Instantiate(Resources.Load<GameObject>("UI/Battle/GameUI"));
+        hud.name = "GameUI";
+        GameObject info = Object.Instantiate(Resources.Load<GameObject>("UI/Widget/BattleInfo"));
+        info.name = "BattleInfo";
+        info.transform.SetParent(hud.transform, false);
+        MapObjects.Build(name, hud.GetComponent<GameUiController>());
+    }
+
+    private static void BattleSetUp()
     {
         MainCamera();
-        new GameObject(name);
+        new GameObject("BattleContext").AddComponent<BattleContext>();
+        new GameObject("GameManager").AddComponent<GameManager>();
+        Unit("Unit/Player", "Player", Vector3.zero);
+    }
+
+    // Home: the player and the HUD, and a spot at each piece of furniture that opens its dialog on a tap.
+    private static void BuildHomeScene()
+    {
+        BattleSetUp();
+        GameObject hud = Object.Instantiate(Resources.Load<GameObject>("UI/Battle/GameUI"));
+        hud.name = "GameUI";
+        var player = hud.GetComponentInChildren<SelfPlayerController>();
+        Spot(Constant.FURNITURE_TASK, GameInteractiveSwitch.Home_Task, new Vector3(3f, 0f, 0f), player);
+        Spot(Constant.FURNITURE_OPEN_TASK, GameInteractiveSwitch.Home_OpenTask, new Vector3(-3f, 0f, 0f), player);
+        Spot(Constant.FURNITURE_WEAPON, GameInteractiveSwitch.Home_Weapon, new Vector3(0f, 3f, 0f), player);
+        Spot(Constant.FURNITURE_SKILL, GameInteractiveSwitch.Home_Skill, new Vector3(0f, -3f, 0f), player);
+        Spot("Adventure", GameInteractiveSwitch.Home_Adventure, new Vector3(3f, 3f, 0f), player);
+    }
+
+    private static void Spot(string name, GameInteractiveSwitch kind, Vector3 position, SelfPlayerController player)
+    {
+        var spot = new GameObject(name) { transform = { position = position } };
+        spot.AddComponent<CircleCollider2D>().isTrigger = true;
+        var ctrl = spot.AddComponent<InteractiveSwitchCtrl>();
+        ctrl.mSwitch = kind;
+        ctrl.mSelfPlayerCtrl = player;
+    }
+
+    private static void Unit(string prefab, string name, Vector3 position)
+    {
+        GameObject unit = Object.Instantiate(Resources.Load<GameObject>(prefab));
+        unit.name = name;
+        unit.transform.position = position;
     }
 
     private static void MainCamera()

@@ -8,10 +8,32 @@ using UnityEngine.SceneManagement;
 /// </summary>
 public static class GameFunction
 {
+    /// <summary>
+    /// 交互点打开的界面
+    /// </summary>
+    static readonly Dictionary<GameInteractiveSwitch, string> sSwitchDialogs = new Dictionary<GameInteractiveSwitch, string>
+    {
+        { GameInteractiveSwitch.Home_OpenTask, "UI/Task/TaskStartDialog" },
+        { GameInteractiveSwitch.Home_Task, "UI/Task/TaskDialog" },
+        { GameInteractiveSwitch.Home_Skill, "UI/Skill/SkillLibraryDialog" },
+        { GameInteractiveSwitch.Home_Weapon, "UI/Weapon/WeaponDialog" },
+        { GameInteractiveSwitch.Home_Adventure, "UI/Adventure/AdventureDialog" }
+    };
+
+    /// <summary>
+    /// 刚完成并解锁了家具的主线任务，回家园时显示结果
+    /// </summary>
+    static string sFinishedTaskId;
+
     public static void EnterHomeScene()
     {
         GameModel.Instance.EnterBattleScene(BattleSceneType.None);
         LoadScene(Constant.HOME_SCENE_NAME);
+        if (sFinishedTaskId != null)
+        {
+            DialogManager.Instance.CreateDialog("UI/Task/TaskResultDialog", new Dictionary<string, object> { { "TaskID", sFinishedTaskId } });
+            sFinishedTaskId = null;
+        }
     }
 
     public static void EnterTutorialScene()
@@ -99,6 +121,11 @@ public static class GameFunction
         {
             return;
         }
+        if (GameModel.Instance.mEnterSceneType == BattleSceneType.Task
+            && !string.IsNullOrEmpty(StaticDataInterface.Tasks.GetTaskDatasByID(user.mCurTaskId).UnlockFurnitureID))
+        {
+            sFinishedTaskId = user.mCurTaskId;
+        }
         foreach (Static_Task_t task in StaticDataInterface.Tasks.GetMainTasks())
         {
             if (!user.mTasks.ContainsKey(task.ID))
@@ -124,6 +151,11 @@ public static class GameFunction
 
     public static void OpenInteractiveDialog(GameInteractiveSwitch interactiveSwitch)
     {
+        if (sSwitchDialogs.TryGetValue(interactiveSwitch, out string dialog))
+        {
+            DialogManager.Instance.CreateDialog(dialog);
+            return;
+        }
         GameUiController.Instance.ShowTutorialTip(interactiveSwitch);
     }
 

@@ -7,5 +7,11 @@ public enum GameInteractiveSwitch
     Tutorial_Move,
     Tutorial_Attack,
     Tutorial_Blink,
-    Tutorial_ReleaseSkill
+    Tutorial_ReleaseSkill,
+    // 家园里的家具
+    Home_OpenTask,
+    Home_Task,
+    Home_Skill,
+    Home_Weapon,
+    Home_Adventure
 }

@@ -42,6 +42,14 @@ public class GameManager : MonoBehaviour
                 mIsCountDown = mCountDownTime > 0;
             }
         }
+        else if (GameModel.Instance.mEnterSceneType == BattleSceneType.Task)
+        {
+            var task = StaticDataInterface.Tasks.GetTaskDatasByID(GameModel.Instance.mTaskID);
+            if (task != null)
+            {
+                mDifficultLevel = task.DifficultLevel;
+            }
+        }
     }
 
     private void Start()

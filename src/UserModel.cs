@@ -303,7 +303,7 @@ public class UserModel
     public void UpdatePlayerLevel(int level)
     {
         mCurLevel = level;
-        Static_UserPlayer_t playerData = StaticDataInterface.UserPlayer.GetPlayerDataByLevel(level);
+        Static_UserPlayer_t playerData = StaticDataInterface.UserPlayer.GetPlayerDataByLevel(level - 1);
         mCurExp -= playerData.CostExp;
     }
 

@@ -56,11 +56,13 @@ public class WeaponDialog : BaseDialog
             return;
         }
         WeaponDataObject weapon = mWeapons[mIndex];
+        // 按钮按解锁状态显示，未显示的按钮不起作用
+        bool unlocked = UserModel.Instance.mWeapons.ContainsKey(weapon.Id);
         if (parameter == "next" || parameter == "prev")
         {
             mIndex = (mIndex + (parameter == "next" ? 1 : mWeapons.Count - 1)) % mWeapons.Count;
         }
-        else if (parameter == "unlock")
+        else if (parameter == "unlock" && !unlocked)
         {
             if (UserModel.Instance.mGold < weapon.Gold)
             {
@@ -70,7 +72,7 @@ public class WeaponDialog : BaseDialog
             UserModel.Instance.mGold -= weapon.Gold;
             UserModel.Instance.UnlockNewWeapon(weapon.Id);
         }
-        else if (parameter == "wear")
+        else if (parameter == "wear" && unlocked)
         {
             UserModel.Instance.WearWeapon(weapon.Id);
         }

@@ -27,14 +27,14 @@ namespace SydaVan
             if (mActionData.mContinueTime > 0)
             {
                 mContiuneTime = mActionData.mContinueTime;
-                StartSchedulerOnce(() =>
+                StartScheduler(() =>
                 {
                     mContiuneTime -= BattleContext.Instance.mTimeDelta;
                     if (mContiuneTime <= 0)
                     {
                         EndExecute();
                     }
-                }, mActionData.mContinueTime);
+                }, 0);
             }
             UpdateDest();
         }

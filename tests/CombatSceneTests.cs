@@ -1,0 +1,188 @@
+using System.Linq;
+using System.Threading;
+using SydaVan;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+public class CombatSceneTests
+{
+    /// <summary>Starts the game to the login dialog, then enters a scene as the game does.</summary>
+    static BattleContext Enter(System.Action enter)
+    {
+        TestEnv.Fresh();
+        GameRun.Start();
+        Assert.True(GameRun.StepUntil(() => GameRun.Find<LoginDialog>() != null));
+        enter();
+        Assert.True(GameRun.StepUntil(() => GameRun.Find<GameUiController>() != null && BattleContext.Instance.mPlayerUnit != null, 10));
+        Steps(2);
+        return BattleContext.Instance;
+    }
+
+    static BattleContext Task()
+    {
+        return Enter(() => GameFunction.EnterTaskScene("Task_1", 0));
+    }
+
+    /// <summary>The GameOverDialog once it has started.</summary>
+    static GameOverDialog GameOver(int frames = 10)
+    {
+        Assert.True(GameRun.StepUntil(() => GameRun.Find<GameOverDialog>() != null, frames));
+        Steps(1);
+        return GameRun.Find<GameOverDialog>();
+    }
+
+    static void Steps(int frames)
+    {
+        GameRun.StepUntil(() => false, frames);
+    }
+
+    /// <summary>Presses the joystick and drags it dx pixels to the right (its radius is 100).</summary>
+    static JoystickController Down(float dx)
+    {
+        var joystick = GameRun.Find<JoystickController>();
+        ((IPointerDownHandler)joystick).OnPointerDown(new PointerEventData { position = new Vector2(500, 500) });
+        if (dx != 0)
+        {
+            ((IDragHandler)joystick).OnDrag(new PointerEventData { position = new Vector2(500 + dx, 500) });
+        }
+        return joystick;
+    }
+
+    static void Up(JoystickController joystick, int frames = 30)
+    {
+        ((IPointerUpHandler)joystick).OnPointerUp(new PointerEventData());
+        Steps(frames);
+    }
+
+    [Fact]
+    public void LoginEntersTheTutorialWhereADragMovesThePlayerAndALongHoldsReleaseStopsIt()
+    {
+        UnitEntity player = Enter(() => GameRun.Find<LoginDialog>().ButtonClick()).mPlayerUnit;
+        var joystick = Down(100);
+        Steps(30);
+        Assert.True(player.mPosition.x > 1.5f);
+        Thread.Sleep(320); // the hold is timed on the real clock
+        Up(joystick, 2);
+        float x = player.mPosition.x;
+        Steps(30);
+        Assert.Equal(x, player.mPosition.x);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void TestSceneDragMovesThePlayer()
+    {
+        TestEnv.Fresh();
+        GameRun.Start("TestScene");
+        Steps(2);
+        Down(100);
+        Steps(30);
+        Assert.True(BattleContext.Instance.mPlayerUnit.mPosition.x > 1.5f);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void HomeSceneRunsTheHudWithTheHomeMenu()
+    {
+        Enter(GameFunction.EnterHomeScene);
+        Steps(70);
+        var ui = GameRun.Find<GameUiController>();
+        Assert.True(ui.mHomeMenuRoot.activeSelf && ui.mSkillMenuRoot.activeSelf && !ui.mBattleMenuRoot.activeSelf);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void TapAttacksANearEnemyWhoseHpDropsWithADamageNumber()
+    {
+        var battle = Task();
+        UnitEntity player = battle.mPlayerUnit;
+        UnitEntity enemy = battle.mEnemyTeamList[0];
+        int maxHp = enemy.mAttributeComponent[AttributeType.MaxHP];
+        player.mPosition = new Vector3(enemy.mPosition.x - 1.2f, enemy.mPosition.y, player.mPosition.z);
+        Up(Down(0), 0);
+        Assert.True(GameRun.StepUntil(() => enemy.mAttributeComponent[AttributeType.Hp] < maxHp, 60));
+        string damage = (maxHp - enemy.mAttributeComponent[AttributeType.Hp]).ToString();
+        Assert.Contains(damage, GameRun.Find<ShowDamage>().mDamageRoot.GetComponentsInChildren<Text>().Select(t => t.text));
+    }
+
+    [Fact]
+    public void SkillReleaseStartsItsCoolDownAndIsRefusedUntilReady()
+    {
+        var battle = Task();
+        var ui = GameRun.Find<GameUiController>();
+        SkillAbilityEntity skill = battle.mPlayerUnit.GetSkillAbility(UserModel.Instance.GetCurSkillID(0));
+        ui.ButtonClick("skill1");
+        Steps(30);
+        float cd = skill.mCooldownTime;
+        Assert.InRange(cd, 0.1f, skill.mSkillData.ColdTime - 0.1f);
+        Assert.True(ui.mSkillLockeds[0].fillAmount > 0);
+
+        ui.ButtonClick("skill1");
+        Steps(1);
+        Assert.True(skill.mCooldownTime < cd);
+
+        Assert.True(GameRun.StepUntil(() => ui.mSkillLockeds[0].fillAmount <= 0, 400));
+        ui.ButtonClick("skill1");
+        Steps(1);
+        Assert.True(skill.mCooldownTime > cd);
+    }
+
+    [Fact]
+    public void FlickBlinksForPowerAndIsRefusedWithNoPowerLeft()
+    {
+        UnitEntity player = Task().mPlayerUnit;
+        var ctrl = GameRun.Find<SelfPlayerController>();
+        Up(Down(-100));
+        Assert.Equal(-3f, player.mPosition.x, 1);
+        Assert.Equal(50, ctrl.Power);
+        Up(Down(-100));
+        Assert.Equal(-6f, player.mPosition.x, 1);
+        Assert.Equal(0, ctrl.Power);
+        Up(Down(-100));
+        Assert.Equal(-6f, player.mPosition.x, 1);
+    }
+
+    [Fact]
+    public void EnemiesMoveAndHurtThePlayer()
+    {
+        var battle = Task();
+        UnitEntity player = battle.mPlayerUnit;
+        Vector3 start = battle.mEnemyTeamList[0].mPosition;
+        Assert.True(GameRun.StepUntil(() => player.mAttributeComponent[AttributeType.Hp] < player.mAttributeComponent[AttributeType.MaxHP], 1800));
+        Assert.NotEqual(start, battle.mEnemyTeamList[0].mPosition);
+    }
+
+    [Fact]
+    public void AllEnemiesDeadOpensTheWinDialogAfterTheirDeathEffects()
+    {
+        var battle = Task();
+        foreach (UnitEntity enemy in battle.mEnemyTeamList.ToList())
+        {
+            enemy.mAttributeComponent.AddHP(-10000);
+        }
+        Assert.True(GameOver().mWinTaskRoot.activeSelf);
+        Assert.Equal(2, BattleContext.Instance.GetComponentsInChildren<EffectNormal>().Length);
+    }
+
+    [Fact]
+    public void PlayerDeadOpensTheLoseDialog()
+    {
+        Task().mPlayerUnit.mAttributeComponent.AddHP(-10000);
+        Assert.True(GameOver().mLoseTaskRoot.activeSelf);
+        Assert.Equal(0, GameRun.Find<GameUiController>().mRoleHp.fillAmount);
+    }
+
+    [Fact]
+    public void AdventureSetsTheDifficultyAndItsCountDownEndsInALoss()
+    {
+        var battle = Enter(() => GameFunction.EnterAdventure("Adventure_1", 2));
+        Assert.Equal(180, battle.mEnemyTeamList[0].mAttributeComponent[AttributeType.MaxHP]);
+        int left = GameManager.Instance.mCountDownTime;
+        Steps(61);
+        Assert.Equal(left - 1, GameManager.Instance.mCountDownTime);
+        GameManager.Instance.mCountDownTime = 1;
+        Assert.True(GameOver(70).mLoseAdventureRoot.activeSelf);
+    }
+}
