@@ -102,16 +102,13 @@ public static class Scenes
         test.mPlayerCtrl = new GameObject("PlayerController").AddComponent<SelfPlayerController>();
     }
 
-    // Tutorial, home and battle scenes: the battle set-up, the HUD with its damage numbers, and
-    // two bandits except at home.
+    // Tutorial and battle scenes: the battle set-up, two bandits, the HUD with its damage numbers,
+    // and the map parts of the tutorial and BattleScene1.
     private static void BuildBattleScene(string name)
     {
         BattleSetUp();
-        if (name != Constant.HOME_SCENE_NAME)
-        {
-            Unit("Unit/Enemy_Bandit", "Bandit1", new Vector3(4f, 1f, 0f));
-            Unit("Unit/Enemy_Bandit", "Bandit2", new Vector3(4f, -1f, 0f));
-        }
+        Unit("Unit/Enemy_Bandit", "Bandit1", new Vector3(4f, 1f, 0f));
+        Unit("Unit/Enemy_Bandit", "Bandit2", new Vector3(4f, -1f, 0f));
         GameObject hud = Object.Instantiate(Resources.Load<GameObject>("UI/Battle/GameUI"));
         hud.name = "GameUI";
         GameObject info = Object.Instantiate(Resources.Load<GameObject>("UI/Widget/BattleInfo"));

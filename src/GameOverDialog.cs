@@ -122,6 +122,7 @@ public class GameOverDialog : BaseDialog
         mMinCostTime.text = Utils.GetTime(minTime);
 
         mAddBookCount.text = GameUiController.Instance.mSelfPlayerCtrl.mAddBookCount.ToString();
+        UserModel.Instance.mSkillBookCount += GameUiController.Instance.mSelfPlayerCtrl.mAddBookCount;
 
         Static_Task_t taskData = GameFunction.GetChildTask(mTaskId, taskIndex + 1);
         UserModel.Instance.UpdateCurTask(mTaskId, taskIndex + 1);

@@ -153,7 +153,7 @@ public class UserModel
         set
         {
             _skillBookCount = value;
-            if (value > 0 )
+            if (value > 0 && !mFurnishings.ContainsKey(Constant.FURNITURE_BOOK_STORE))
             {
                 //更新书架
                 UpdateFurnishings(Constant.FURNITURE_BOOK_STORE, 1);            

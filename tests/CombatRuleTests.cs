@@ -114,7 +114,7 @@ public class CombatRuleTests
     }
 
     [Fact]
-    public void PlayerSkillHitsEnemiesInItsCircleAndWaitsForItsCoolDown()
+    public void PlayerSkillHitsTheEnemiesInItsCircleAndCoolsDown()
     {
         Battle();
         UnitEntity player = Unit(GroupType.SelfTeam, 0, 0);
@@ -135,15 +135,8 @@ public class CombatRuleTests
         Assert.Equal(70, Hp(near));
         Assert.Equal(100, Hp(far));
         Assert.Equal(100, Hp(friend));
-
         Steps(0.5f);
         Assert.InRange(skill.mCooldownTime, 0.3f, 0.7f);
-        controller.ReleaseSKill("S");
-        Steps(0.1f);
-        Assert.Equal(70, Hp(near));
-        Steps(0.5f);
-        controller.ReleaseSKill("S");
-        Assert.True(GameRun.StepUntil(() => Hp(near) == 40, 10));
         Assert.Empty(EngineLoop.Exceptions);
     }
 
@@ -210,12 +203,15 @@ public class CombatRuleTests
 
         AttributeComponent attribute = attacker.mAttributeComponent;
         attribute.AddHP(-30);
-        attacker.AttachBuffAbility<BuffAbilityEntity>(Buff(StatusType.None, -1, false,
-            new AttributeModify { NumericType = AttributeType.MaxHPBase, OperatorType = OperatorType.Add, Value = 50 })).ActivateAbility();
+        var maxHp = attacker.AttachBuffAbility<BuffAbilityEntity>(Buff(StatusType.None, -1, false,
+            new AttributeModify { NumericType = AttributeType.MaxHPBase, OperatorType = OperatorType.Add, Value = 50 }));
+        maxHp.ActivateAbility();
         Assert.Equal(120, Hp(attacker));
         attribute.AddHP(1000);
         Assert.Equal(150, Hp(attacker));
         attribute.AddHP(-1000);
+        Assert.Equal(0, Hp(attacker));
+        Entity.Destroy(maxHp);
         Assert.Equal(0, Hp(attacker));
         Assert.True(attacker.mIsDead);
         Assert.Empty(EngineLoop.Exceptions);

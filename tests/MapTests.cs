@@ -35,14 +35,19 @@ public class MapTests
         Steps(2);
     }
 
-    /// <summary>A joystick press, drag by dx pixels (0: none) and release: a tap, or a flick.</summary>
-    static void Tap(float dx = 0)
+    /// <summary>A joystick press, a drag by dx pixels (0: none), frames held, and the release.</summary>
+    static void Tap(float dx = 0, int frames = 0)
     {
         var joystick = GameRun.Find<JoystickController>();
         ((IPointerDownHandler)joystick).OnPointerDown(new PointerEventData { position = new Vector2(500, 500) });
         if (dx != 0)
         {
             ((IDragHandler)joystick).OnDrag(new PointerEventData { position = new Vector2(500 + dx, 500) });
+        }
+        if (frames > 0)
+        {
+            Steps(frames);
+            System.Threading.Thread.Sleep(320); // a long hold, timed on the real clock
         }
         ((IPointerUpHandler)joystick).OnPointerUp(new PointerEventData());
         Steps(2);
@@ -60,9 +65,10 @@ public class MapTests
         TutorialCtrl tutorial = GameRun.Find<GameUiController>().mTutorialCtrl;
         Tap();
         Assert.True(tutorial.mTutorialMove.activeSelf);
-        Tap(-100);
+        Tap(-100); // a flick is refused
         Assert.Equal(0f, player.mPosition.x, 1);
-        tutorial.CompleteTutorial(PlayerOperator.Move); // what a long hold's release reports
+        Tap(100, 20);
+        Assert.True(player.mPosition.x > 1);
         Assert.False(tutorial.mTutorialMove.activeSelf || tutorial.mIsTutorialing);
 
         Put(player, 1.5f, 0);
@@ -83,7 +89,7 @@ public class MapTests
         Tap();
         Assert.True(tutorial.mTutorialReleaseSkill.activeSelf && tutorial.mSkillButtonRoot.activeSelf);
         Tap(100);
-        Assert.True(tutorial.mIsTutorialing);
+        Assert.Equal(8f, player.mPosition.x, 1);
         GameRun.Find<GameUiController>().ButtonClick("skill1");
         Assert.False(tutorial.mIsTutorialing);
         Steps(30);
@@ -104,9 +110,17 @@ public class MapTests
         }
         Assert.True(GameRun.StepUntil(() => GameRun.Find<GameOverDialog>() != null, 60));
         Steps(1);
-        Assert.True(GameRun.Find<GameOverDialog>().mWinTutorialRoot.activeSelf && UserModel.Instance.mIsFinishTutorial);
-        GameRun.Find<GameOverDialog>().ButtonClick("home");
-        Assert.True(GameRun.StepUntil(() => GameRun.Find<LoginDialog>() == null && SceneManager.GetActiveScene().name == Constant.HOME_SCENE_NAME, 10));
+        Assert.True(GameRun.Find<GameOverDialog>().mWinTutorialRoot.activeSelf);
+        EngineLoop.ApplicationFocus(false);
+
+        string prefs = System.Environment.GetEnvironmentVariable("UNITY_PLAYERPREFS_DIR");
+        TestEnv.Fresh();
+        System.Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_DIR", prefs);
+        EngineLoop.Reset();
+        GameRun.Start();
+        Assert.True(GameRun.StepUntil(() => GameRun.Find<LoginDialog>() != null));
+        GameRun.Find<LoginDialog>().ButtonClick();
+        Assert.True(GameRun.StepUntil(() => SceneManager.GetActiveScene().name == Constant.HOME_SCENE_NAME, 10));
     }
 
     [Fact]
