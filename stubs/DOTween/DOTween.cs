@@ -32,7 +32,6 @@ namespace DG.Tweening
         internal int mLoops = 1;
         internal LoopType mLoopType;
         internal Ease mEase = Ease.OutQuad;
-        internal TweenCallback mOnComplete;
         internal bool mKilled;
         internal bool mNested;
 
@@ -48,12 +47,11 @@ namespace DG.Tweening
             {
                 return;
             }
-            bool toEnd = complete && mLoops >= 0 && Goto(FullDuration, false);
-            mKilled = true;
-            if (toEnd)
+            if (complete && mLoops >= 0)
             {
-                mOnComplete?.Invoke();
+                Goto(FullDuration, false);
             }
+            mKilled = true;
         }
     }
 
@@ -201,10 +199,6 @@ namespace DG.Tweening
                 if (local >= item.tween.FullDuration)
                 {
                     item.done = true;
-                    if (callbacks)
-                    {
-                        item.tween.mOnComplete?.Invoke();
-                    }
                 }
             }
             return true;
@@ -262,10 +256,9 @@ namespace DG.Tweening
                 {
                     t.mKilled = true;
                 }
-                else if (finished && !t.mKilled)
+                else if (finished)
                 {
                     t.mKilled = true;
-                    t.mOnComplete?.Invoke();
                 }
             }
             sTweens.RemoveAll(t => t.mNested || t.mKilled);
@@ -295,12 +288,6 @@ namespace DG.Tweening
             t.mLoopType = loopType;
             return t;
         }
-
-        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.mOnComplete = action;
-            return t;
-        }
     }
 
     public static class ShortcutExtensions
@@ -320,7 +307,7 @@ namespace DG.Tweening
             }, endValue);
         }
 
-        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration)
         {
             return new Tweener(target, duration, () =>
             {
@@ -329,7 +316,7 @@ namespace DG.Tweening
             });
         }
 
-        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode)
         {
             return new Tweener(target, duration, () =>
             {

@@ -11,10 +11,7 @@ namespace System.Runtime.CompilerServices
     {
         public AsyncMethodBuilderAttribute(Type builderType)
         {
-            BuilderType = builderType;
         }
-
-        public Type BuilderType { get; }
     }
 }
 
@@ -22,7 +19,7 @@ namespace ET
 {
     // The task is its own awaiter. Continuations run synchronously when it completes.
     [AsyncMethodBuilder(typeof(ETAsyncTaskMethodBuilder))]
-    public class ETTask : ICriticalNotifyCompletion
+    public class ETTask : INotifyCompletion
     {
         private bool mCompleted;
         private Exception mException;
@@ -61,11 +58,6 @@ namespace ET
             {
                 mContinuation += continuation;
             }
-        }
-
-        public void UnsafeOnCompleted(Action continuation)
-        {
-            OnCompleted(continuation);
         }
 
         // Fire and forget; an exception that ends the task is logged.

@@ -3,19 +3,14 @@ public class AdManager
 {
     public static AdManager Instance { get; } = new AdManager();
 
-    public bool IsInited { get; private set; }
-
     public void Init()
     {
-        IsInited = true;
     }
 }
 
 public class IAPManager
 {
     private static readonly IAPManager sInstance = new IAPManager();
-
-    public bool IsInited { get; private set; }
 
     public static IAPManager GetInstance()
     {
@@ -24,15 +19,12 @@ public class IAPManager
 
     public void Init()
     {
-        IsInited = true;
     }
 }
 
 public class DataAnalyticsManager
 {
     private static readonly DataAnalyticsManager sInstance = new DataAnalyticsManager();
-
-    public bool IsInited { get; private set; }
 
     public static DataAnalyticsManager GetInstance()
     {
@@ -41,7 +33,6 @@ public class DataAnalyticsManager
 
     public void Init()
     {
-        IsInited = true;
     }
 }
 
@@ -49,10 +40,7 @@ public class OHayooSDK
 {
     public static OHayooSDK Instance { get; } = new OHayooSDK();
 
-    public bool IsInited { get; private set; }
-
     public void Init()
     {
-        IsInited = true;
     }
 }

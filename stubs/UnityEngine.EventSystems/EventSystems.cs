@@ -1,36 +1,29 @@
 // Stand-in for UnityEngine.EventSystems: pointer handler interfaces and PointerEventData.
 namespace UnityEngine.EventSystems
 {
-    public interface IEventSystemHandler
+    public interface IPointerEnterHandler
     {
     }
 
-    public interface IPointerEnterHandler : IEventSystemHandler
+    public interface IPointerExitHandler
     {
-        void OnPointerEnter(PointerEventData eventData);
     }
 
-    public interface IPointerExitHandler : IEventSystemHandler
-    {
-        void OnPointerExit(PointerEventData eventData);
-    }
-
-    public interface IPointerDownHandler : IEventSystemHandler
+    public interface IPointerDownHandler
     {
         void OnPointerDown(PointerEventData eventData);
     }
 
-    public interface IPointerUpHandler : IEventSystemHandler
+    public interface IPointerUpHandler
     {
         void OnPointerUp(PointerEventData eventData);
     }
 
-    public interface IPointerClickHandler : IEventSystemHandler
+    public interface IPointerClickHandler
     {
-        void OnPointerClick(PointerEventData eventData);
     }
 
-    public interface IDragHandler : IEventSystemHandler
+    public interface IDragHandler
     {
         void OnDrag(PointerEventData eventData);
     }
@@ -38,7 +31,6 @@ namespace UnityEngine.EventSystems
     // Filled in by whoever delivers the pointer event (the host), in screen pixels.
     public class PointerEventData
     {
-        public int pointerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 pressPosition { get; set; }
         public Vector2 delta { get; set; }

@@ -23,11 +23,6 @@ namespace UnityEngine.Events
         {
             return 0;
         }
-
-        public void RemoveAllListeners()
-        {
-            Calls.Clear();
-        }
     }
 
     [Serializable]
@@ -36,11 +31,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call)
         {
             Calls.Add(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            Calls.Remove(call);
         }
 
         public void Invoke()

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.AI: the game only imports the namespace.
 namespace UnityEngine.AI
 {
-    public class NavMeshAgent : Behaviour
+    internal static class Placeholder
     {
     }
 }

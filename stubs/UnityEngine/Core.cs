@@ -8,7 +8,7 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static int frameCount { get; internal set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedDeltaTime { get; internal set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
 
         internal static void Reset()
@@ -69,7 +69,6 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; } = -1;
         public static string version { get; } = "1.0";
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
 
         // Set by the UNITY_SYSTEM_LANGUAGE environment variable (a SystemLanguage name), English otherwise.
         public static SystemLanguage systemLanguage
@@ -95,11 +94,7 @@ namespace UnityEngine
 
     public enum SystemLanguage
     {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English,
-        Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian,
-        Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian,
-        Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified,
-        ChineseTraditional, Unknown
+        Chinese, English, ChineseTraditional
     }
 
     [AttributeUsage(AttributeTargets.Field)]

@@ -1,15 +1,11 @@
-// Stand-in for Unity's coroutine types: Coroutine, YieldInstruction, WaitForSeconds, WaitUntil.
+// Stand-in for Unity's coroutine types: Coroutine, WaitForSeconds, WaitUntil.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
@@ -23,7 +19,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
 
@@ -33,27 +29,8 @@ namespace UnityEngine
         }
     }
 
-    // A yielded IEnumerator runs as a nested coroutine; this one waits while keepWaiting is true.
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-
-        public object Current
-        {
-            get { return null; }
-        }
-
-        public bool MoveNext()
-        {
-            return keepWaiting;
-        }
-
-        public void Reset()
-        {
-        }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
+    // A yielded IEnumerator runs as a nested coroutine; this one waits until the predicate is true.
+    public sealed class WaitUntil : IEnumerator
     {
         private readonly Func<bool> mPredicate;
 
@@ -62,9 +39,18 @@ namespace UnityEngine
             mPredicate = predicate;
         }
 
-        public override bool keepWaiting
+        public object Current
         {
-            get { return !mPredicate(); }
+            get { return null; }
+        }
+
+        public bool MoveNext()
+        {
+            return !mPredicate();
+        }
+
+        public void Reset()
+        {
         }
     }
 }

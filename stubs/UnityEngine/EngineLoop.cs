@@ -1,7 +1,7 @@
 // Engine-only API (not in Unity): the frame loop that Unity runs, for the host program and the tests.
 //   EngineLoop.RunRuntimeInitializers(assemblies)  calls every [RuntimeInitializeOnLoadMethod] static method.
 //   EngineLoop.RegisterScene(name, build)          registers a scene; build() creates its objects. While it
-//                                                  runs, Awake/OnEnable are held back and sent once it returns,
+//                                                  runs, Awake is held back and sent once it returns,
 //                                                  as a loaded scene wakes up after all its objects exist.
 //   EngineLoop.LoadSceneNow(name)                  loads it at once, as SceneManager.LoadScene does at the start
 //                                                  of the next frame: destroys every live object not marked
@@ -73,15 +73,14 @@ namespace UnityEngine
             sScenes[name] = build;
         }
 
-        internal static bool RequestScene(string name)
+        internal static void RequestScene(string name)
         {
             if (!sScenes.ContainsKey(name))
             {
                 Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
-                return false;
+                return;
             }
             sPendingScene = name;
-            return true;
         }
 
         public static void LoadSceneNow(string name)
@@ -357,7 +356,7 @@ namespace UnityEngine
             return list;
         }
 
-        // Awake (once) and OnEnable for the active objects of a new or newly active hierarchy.
+        // Awake (once) for the active objects of a new or newly active hierarchy.
         internal static void Activate(GameObject root)
         {
             foreach (GameObject go in Subtree(root))
@@ -383,21 +382,13 @@ namespace UnityEngine
                 mb.awoken = true;
                 Send(mb, "Awake");
             }
-            if (mb.enabledField && !mb.destroyed && mb.gameObject.activeInHierarchy)
-            {
-                Send(mb, "OnEnable");
-            }
         }
 
         private static void Disable(Component c)
         {
-            if (c is MonoBehaviour mb && mb.awoken && mb.enabledField)
+            if (c is MonoBehaviour mb)
             {
-                Send(mb, "OnDisable");
-            }
-            if (c is MonoBehaviour stopped)
-            {
-                StopCoroutines(stopped);
+                StopCoroutines(mb);
             }
         }
 

@@ -13,10 +13,6 @@ namespace UnityEngine
         [NonSerialized] internal bool dontDestroyOnLoad;
         [NonSerialized] private Transform mTransform;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, false, true)
         {
         }
@@ -46,11 +42,6 @@ namespace UnityEngine
         public Transform transform
         {
             get { return mTransform; }
-        }
-
-        public GameObject gameObject
-        {
-            get { return this; }
         }
 
         public string tag { get; set; } = "Untagged";
@@ -211,7 +202,6 @@ namespace UnityEngine
         public string tag
         {
             get { return mGameObject.tag; }
-            set { mGameObject.tag = value; }
         }
 
         public override string name
@@ -220,24 +210,9 @@ namespace UnityEngine
             set { mGameObject.name = value; }
         }
 
-        public bool CompareTag(string t)
-        {
-            return mGameObject.CompareTag(t);
-        }
-
         public T GetComponent<T>()
         {
             return mGameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return mGameObject.GetComponent(type);
-        }
-
-        public Component GetComponent(string type)
-        {
-            return mGameObject.GetComponent(type);
         }
 
         public T GetComponentInChildren<T>(bool includeInactive = false)
@@ -263,18 +238,7 @@ namespace UnityEngine
         public bool enabled
         {
             get { return enabledField; }
-            set
-            {
-                if (enabledField == value)
-                {
-                    return;
-                }
-                enabledField = value;
-                if (this is MonoBehaviour mb && mb.awoken && gameObject.activeInHierarchy && !destroyed)
-                {
-                    EngineLoop.Send(mb, value ? "OnEnable" : "OnDisable");
-                }
-            }
+            set { enabledField = value; }
         }
 
     }

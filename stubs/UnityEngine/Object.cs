@@ -91,28 +91,6 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return Instantiate(original, null, false);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return Instantiate(original, parent, false);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T clone = Instantiate(original, null, false);
-            Transform t = (clone as GameObject)?.transform ?? (clone as Component)?.transform;
-            if (t != null)
-            {
-                t.position = position;
-                t.rotation = rotation;
-            }
-            return clone;
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
-        {
             if (IsNull(original))
             {
                 throw new ArgumentException("The Object you want to instantiate is null.");
@@ -127,12 +105,8 @@ namespace UnityEngine
             var map = new Dictionary<object, object>(ReferenceComparer.Instance);
             GameObject root = CloneTree(source, map);
             root.name = source.name + "(Clone)";
-            root.transform.SetParentNoEvents(parent, false);
-            if (parent == null || instantiateInWorldSpace)
-            {
-                root.transform.position = source.transform.position;
-                root.transform.rotation = source.transform.rotation;
-            }
+            root.transform.position = source.transform.position;
+            root.transform.rotation = source.transform.rotation;
             foreach (var pair in map.ToList())
             {
                 if (pair.Key is Component c && !(c is Transform))

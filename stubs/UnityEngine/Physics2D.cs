@@ -1,6 +1,6 @@
 // Stand-in for Unity's 2D physics: no response, only trigger messages. Each fixed step, every pair of
 // enabled colliders on active objects where one is a trigger and the shapes overlap (circles and
-// axis-aligned boxes at world position + offset, scaled by the lossy scale) gets OnTriggerEnter2D,
+// axis-aligned boxes at the world position, scaled by the lossy scale) gets OnTriggerEnter2D,
 // OnTriggerStay2D or OnTriggerExit2D(Collider2D other) on the MonoBehaviours of both objects.
 using System.Collections.Generic;
 using System.Linq;
@@ -10,24 +10,15 @@ namespace UnityEngine
 {
     public class Rigidbody2D : Component
     {
-        public Vector2 velocity;
-
-        public Vector2 position
-        {
-            get { return transform.position; }
-            set { transform.position = new Vector3(value.x, value.y, transform.position.z); }
-        }
-
         public void MovePosition(Vector2 p)
         {
-            position = p;
+            transform.position = new Vector3(p.x, p.y, transform.position.z);
         }
     }
 
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
 
         public Rigidbody2D attachedRigidbody
         {
@@ -49,7 +40,7 @@ namespace UnityEngine
                 {
                     size = new Vector2(box.size.x * sx, box.size.y * sy);
                 }
-                return new Bounds(transform.position + new Vector3(offset.x * s.x, offset.y * s.y, 0f), size);
+                return new Bounds(transform.position, size);
             }
         }
     }

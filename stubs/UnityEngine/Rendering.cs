@@ -21,17 +21,10 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        private readonly Dictionary<string, float> mFloats;
+        private readonly Dictionary<string, float> mFloats = new Dictionary<string, float>();
 
         internal Material()
         {
-            mFloats = new Dictionary<string, float>();
-        }
-
-        public Material(Material source)
-        {
-            name = source.name;
-            mFloats = new Dictionary<string, float>(source.mFloats);
         }
 
         public void SetFloat(string propertyName, float value)
@@ -48,21 +41,19 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled = true;
-        public Material sharedMaterial;
         [System.NonSerialized] private Material mMaterial;
 
-        // As in Unity, reading .material gives this renderer its own copy.
+        // As in Unity, reading .material gives this renderer its own material.
         public Material material
         {
             get
             {
                 if (mMaterial == null)
                 {
-                    mMaterial = sharedMaterial == null ? new Material() : new Material(sharedMaterial);
+                    mMaterial = new Material();
                 }
                 return mMaterial;
             }
-            set { mMaterial = value; }
         }
 
         public virtual Bounds bounds
@@ -75,8 +66,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
-        public int sortingOrder;
 
         // The sprite's size (1x1 without a sprite) times the lossy scale, at the position.
         public override Bounds bounds
@@ -141,7 +130,7 @@ namespace UnityEngine
         // Engine-only: the state last passed to Play.
         public string stateName { get; private set; }
 
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
+        public void Play(string stateName, int layer, float normalizedTime)
         {
             this.stateName = stateName;
         }

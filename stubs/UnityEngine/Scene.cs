@@ -14,11 +14,6 @@ namespace UnityEngine.SceneManagement
         {
             get { return mName ?? ""; }
         }
-
-        public bool isLoaded
-        {
-            get { return mName != null; }
-        }
     }
 
     public static class SceneManager

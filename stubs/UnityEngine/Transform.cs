@@ -49,7 +49,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return mParent; }
-            set { SetParent(value); }
         }
 
         public Transform root
@@ -192,7 +191,6 @@ namespace UnityEngine
         // No anchors: the anchored position is the local position.
         public Vector2 anchoredPosition
         {
-            get { return localPosition; }
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
 
