@@ -2,11 +2,10 @@ using SydaVan;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static TestUnits;
 
 public class AITests
 {
-    const float Frame = 1 / 60f;
-
     static void Battle()
     {
         TestEnv.Fresh();
@@ -30,27 +29,7 @@ public class AITests
         {
             data.SkillList.Add(Resources.Load<SkillDataObject>(skill));
         }
-        var go = new GameObject("Unit");
-        go.transform.position = new Vector3(x, 0, 0);
-        var model = new GameObject("Model");
-        model.transform.SetParent(go.transform);
-        model.AddComponent<Animator>();
-        model.AddComponent<AnimationConfig>();
-        go.AddComponent<CircleCollider2D>();
-        go.AddComponent<Rigidbody2D>();
-        var view = go.AddComponent<GameUnitView>();
-        view.mUnitData = data;
-        view.mGroupType = group;
-        EngineLoop.Step(Frame);
-        return view.mUnitEntity;
-    }
-
-    static void Steps(float seconds)
-    {
-        for (float t = 0; t < seconds; t += Frame)
-        {
-            EngineLoop.Step(Frame);
-        }
+        return TestUnits.Make(data, group, x);
     }
 
     static int Hp(UnitEntity unit)

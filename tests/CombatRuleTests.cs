@@ -3,6 +3,7 @@ using SydaVan;
 using SydaVan.Core;
 using UnityEngine;
 using Xunit;
+using static TestUnits;
 
 /// <summary>Records the damage numbers the battle shows.</summary>
 public class DamageLog : ShowBattleInfo
@@ -17,8 +18,6 @@ public class DamageLog : ShowBattleInfo
 
 public class CombatRuleTests
 {
-    const float Frame = 1 / 60f;
-
     /// <summary>A battle scene: BattleContext, GameManager (enemy difficulty) and a damage log.</summary>
     static DamageLog Battle()
     {
@@ -39,27 +38,7 @@ public class CombatRuleTests
         data.CritProbability = crit;
         data.CritMultiplier = 50;
         data.BuffList.AddRange(buffs);
-        var go = new GameObject("Unit");
-        go.transform.position = new Vector3(x, y, 0);
-        var model = new GameObject("Model");
-        model.transform.SetParent(go.transform);
-        model.AddComponent<Animator>();
-        model.AddComponent<AnimationConfig>();
-        go.AddComponent<CircleCollider2D>();
-        go.AddComponent<Rigidbody2D>();
-        var view = go.AddComponent<GameUnitView>();
-        view.mUnitData = data;
-        view.mGroupType = group;
-        EngineLoop.Step(Frame);
-        return view.mUnitEntity;
-    }
-
-    static void Steps(float seconds)
-    {
-        for (float t = 0; t < seconds; t += Frame)
-        {
-            EngineLoop.Step(Frame);
-        }
+        return TestUnits.Make(data, group, x, y);
     }
 
     static BuffDataObject Buff(StatusType status = StatusType.None, float time = -1, bool heap = false, params AttributeModify[] modifies)

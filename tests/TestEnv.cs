@@ -91,3 +91,35 @@ public static class GameRun
         return null;
     }
 }
+
+/// <summary>Units built as GameUnitView builds them, and time passing at 60 frames a second.</summary>
+public static class TestUnits
+{
+    public const float Frame = 1 / 60f;
+
+    /// <summary>A unit over a model with an Animator and AnimationConfig (radius 0.5).</summary>
+    public static SydaVan.UnitEntity Make(SydaVan.UnitDataObject data, SydaVan.GroupType group, float x, float y = 0)
+    {
+        var go = new GameObject("Unit");
+        go.transform.position = new Vector3(x, y, 0);
+        var model = new GameObject("Model");
+        model.transform.SetParent(go.transform);
+        model.AddComponent<Animator>();
+        model.AddComponent<SydaVan.AnimationConfig>();
+        go.AddComponent<CircleCollider2D>();
+        go.AddComponent<Rigidbody2D>();
+        var view = go.AddComponent<SydaVan.GameUnitView>();
+        view.mUnitData = data;
+        view.mGroupType = group;
+        EngineLoop.Step(Frame);
+        return view.mUnitEntity;
+    }
+
+    public static void Steps(float seconds)
+    {
+        for (float t = 0; t < seconds; t += Frame)
+        {
+            EngineLoop.Step(Frame);
+        }
+    }
+}
