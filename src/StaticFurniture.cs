@@ -20,11 +20,6 @@ public class StaticFurniture
         return true;
     }
 
-    public void DeInit()
-    {
-        mDatas.Clear();
-    }
-
     public Static_Furniture_t GetFurnitureDatasByIDAndLevel(string furnitureID, int level)
     {
         for (int i = 0; i < mDatas.Count; i++)

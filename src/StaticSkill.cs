@@ -20,11 +20,6 @@ public class StaticSkill
         return true;
     }
 
-    public void DeInit()
-    {
-        mDatas.Clear();
-    }
-
     public int GetCount()
     {
         return mDatas.Count;

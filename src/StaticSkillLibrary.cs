@@ -21,11 +21,6 @@ public class StaticSkillLibrary
         return true;
     }
 
-    public void DeInit()
-    {
-        mDatas.Clear();
-    }
-
     public Static_SkillLibrary_t GetSkillDatasByID(long level)
     {
         Static_SkillLibrary_t data;

@@ -30,12 +30,6 @@ public class StaticTask
         return true;
     }
 
-    public void DeInit()
-    {
-        mDatas.Clear();
-        mMainTasks.Clear();
-    }
-
     public List<Static_Task_t> GetMainTasks()
     {
         return mMainTasks;

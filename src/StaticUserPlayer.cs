@@ -21,11 +21,6 @@ public class StaticUserPlayer
         return true;
     }
 
-    public void DeInit()
-    {
-        mDatas.Clear();
-    }
-
     public Static_UserPlayer_t GetPlayerDataByLevel(int level)
     {
         Static_UserPlayer_t data;
