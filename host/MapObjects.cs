@@ -1,7 +1,6 @@
 // The map parts of the tutorial scene and BattleScene1 (prefabs under Resources/Map), placed and set as a
-// scene holds them, and what the host adds to show them: the player's blade, and each part's state as a
-// text that `screen` prints and the log repeats when it changes.
-using System.Linq;
+// scene holds them, and what the host adds to show them: each part's state as a text that `screen`
+// prints and the log repeats when it changes.
 using SydaVan;
 using UnityEngine;
 using UnityEngine.UI;
@@ -43,13 +42,6 @@ public static class MapObjects
             Part("Barrel", new Vector3(-5f, 0f, 0f));
             Part("MovePoint", new Vector3(-6f, 2f, 0f));
         }
-        // Nothing in the game tags a collider "Weapon": the blade is the player's, on while it attacks.
-        var blade = new GameObject("Weapon") { tag = Constant.TAG_WEAPON };
-        var edge = blade.AddComponent<CircleCollider2D>();
-        edge.isTrigger = true;
-        edge.radius = 1f;
-        blade.AddComponent<MapBlade>();
-        blade.transform.SetParent(EngineLoop.RootObjects.First(go => go.name == "Player").transform, false);
     }
 
     private static GameObject Part(string prefab, Vector3 position)
@@ -76,17 +68,6 @@ public static class MapObjects
         trap.mTriggerType = type;
         trap.mTriggersRoot.GetChild(0).position = switchPosition;
         return trap;
-    }
-}
-
-// The player's blade: its trigger is on while the player's attack animation holds, as an animated
-// collider would be.
-public class MapBlade : MonoBehaviour
-{
-    private void Update()
-    {
-        string state = transform.parent.GetComponentInChildren<Animator>().stateName;
-        GetComponent<Collider2D>().enabled = state != null && state.Contains("Attack");
     }
 }
 

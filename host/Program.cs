@@ -233,6 +233,20 @@ internal static class Program
             Vector3 p = unit.transform.position;
             Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  unit {0} ({1:0.00}, {2:0.00}) hp {3}/{4}", unit.name, p.x, p.y, unit.mHp, unit.mMaxHp));
         }
+        // Bullets and effects in the field (under the battle root, or on a unit), with their shown parts.
+        GameObject battle = EngineLoop.RootObjects.FirstOrDefault(r => r.GetComponent<SydaVan.BattleContext>() != null);
+        if (battle != null)
+        {
+            IEnumerable<Transform> field = battle.transform.Cast<Transform>()
+                .Concat(EngineLoop.RootObjects.SelectMany(r => r.GetComponentsInChildren<SydaVan.EffectBase>()).Select(e => e.transform));
+            foreach (Transform t in field.Distinct().Where(t => t.gameObject.activeInHierarchy))
+            {
+                IEnumerable<string> parts = t.Cast<Transform>().Where(c => c.gameObject.activeSelf).GroupBy(c => c.name)
+                    .Select(g => g.Count() > 1 ? g.Key + " x" + g.Count() : g.Key);
+                Vector3 p = t.position;
+                Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  field {0} ({1:0.00}, {2:0.00}) {3}", t.name, p.x, p.y, string.Join(", ", parts)));
+            }
+        }
         SelfPlayerController player = EngineLoop.RootObjects.Select(r => r.GetComponentInChildren<SelfPlayerController>()).FirstOrDefault(c => c != null);
         if (player != null)
         {

@@ -102,13 +102,22 @@ public static class Scenes
         test.mPlayerCtrl = new GameObject("PlayerController").AddComponent<SelfPlayerController>();
     }
 
-    // Tutorial and battle scenes: the battle set-up, two bandits, the HUD with its damage numbers,
-    // and the map parts of the tutorial and BattleScene1.
+    // Tutorial and battle scenes: the battle set-up, two bandits (with an archer in BattleScene2 and
+    // the boss in BattleScene3, the later stages of a task), the HUD with its damage numbers, and the
+    // map parts of the tutorial and BattleScene1.
     private static void BuildBattleScene(string name)
     {
         BattleSetUp();
         Unit("Unit/Enemy_Bandit", "Bandit1", new Vector3(4f, 1f, 0f));
         Unit("Unit/Enemy_Bandit", "Bandit2", new Vector3(4f, -1f, 0f));
+        if (name == "BattleScene2")
+        {
+            Unit("Unit/Enemy_Archer", "Archer", new Vector3(6f, 0f, 0f));
+        }
+        if (name == "BattleScene3")
+        {
+            Unit("Unit/Enemy_Boss", "Boss", new Vector3(6f, 0f, 0f));
+        }
         GameObject hud = Object.Instantiate(Resources.Load<GameObject>("UI/Battle/GameUI"));
         hud.name = "GameUI";
         GameObject info = Object.Instantiate(Resources.Load<GameObject>("UI/Widget/BattleInfo"));
@@ -122,7 +131,8 @@ public static class Scenes
         MainCamera();
         new GameObject("BattleContext").AddComponent<BattleContext>();
         new GameObject("GameManager").AddComponent<GameManager>();
-        Unit("Unit/Player", "Player", Vector3.zero);
+        // Unity's attack clip switches the blade of the player's prefab: a host part does that here.
+        Unit("Unit/Player", "Player", Vector3.zero).transform.Find("Weapon").gameObject.AddComponent<BladeClip>();
     }
 
     // Home: the player and the HUD, and a spot at each piece of furniture that opens its dialog on a tap.
@@ -148,11 +158,12 @@ public static class Scenes
         ctrl.mSelfPlayerCtrl = player;
     }
 
-    private static void Unit(string prefab, string name, Vector3 position)
+    private static GameObject Unit(string prefab, string name, Vector3 position)
     {
         GameObject unit = Object.Instantiate(Resources.Load<GameObject>(prefab));
         unit.name = name;
         unit.transform.position = position;
+        return unit;
     }
 
     private static void MainCamera()
@@ -174,5 +185,16 @@ public static class Scenes
         Text label = Ui(name, parent).AddComponent<Text>();
         label.text = text;
         return label;
+    }
+}
+
+// What the player's attack clip does to its blade (the "Weapon"-tagged trigger of Unit/Player): on
+// while an attack state plays.
+public class BladeClip : MonoBehaviour
+{
+    private void Update()
+    {
+        string state = transform.parent.GetComponentInChildren<Animator>().stateName;
+        GetComponent<Collider2D>().enabled = state != null && state.Contains("Attack");
     }
 }

@@ -134,4 +134,45 @@ public class AITests
         Assert.InRange(ai.mPosition.x, 1, 4.7f);
         Assert.Empty(EngineLoop.Exceptions);
     }
+
+    [Fact]
+    public void ActionListSkillRushesAtTheTargetHitsItAfterTheDelayAndItsGotoSkipsTheRest()
+    {
+        Battle();
+        UnitEntity target = Unit(GroupType.SelfTeam, 0);
+        UnitEntity ai = Unit(GroupType.EnemyTeam, 4, true, null, "Data/Skill/Boss_Rush");
+        System.Func<bool> rushing = () => ai.mBehaviorComponent.mCurBehaviorExecution is ActionExecution_ReleaseSkill r
+            && !r.IsDisposed && r.mActionData.mSkillData.Id == "Boss_Rush";
+        Assert.True(GameRun.StepUntil(rushing, 5));
+        Steps(0.5f);
+        Assert.Equal(1, ai.mPosition.x, 1); // rushed its most, 3
+        Assert.Equal(100, Hp(target));
+        Assert.True(GameRun.StepUntil(() => Hp(target) < 100, 30));
+        Assert.Equal(88, Hp(target)); // 1.2 x attack
+        Assert.True(GameRun.StepUntil(() => !rushing(), 10)); // not after the 3 s rest
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void DeadSkillBlastsWhenTheBombCountsDownThenRemovesItsImmuneUnit()
+    {
+        Battle();
+        UnitEntity target = Unit(GroupType.SelfTeam, 0);
+        UnitEntity ai = Unit(GroupType.EnemyTeam, 1.5f, true, null, "Data/Skill/Archer_DeadSkill");
+        Assert.True(GameRun.StepUntil(() => ai.mIsImmuneDamage, 5));
+        Assert.True(GameRun.StepUntil(() => GameRun.Find<EffectBomb>() != null, 5));
+        EffectBomb bomb = GameRun.Find<EffectBomb>();
+        Steps(3.8f);
+        Assert.Equal(100, Hp(target));
+        Assert.False(bomb.mBombEffect.activeSelf);
+        Steps(0.3f);
+        Assert.True(bomb.mBombEffect.activeSelf);
+        Assert.Equal(70, Hp(target)); // 3 x attack
+        Assert.Contains(ai, BattleContext.Instance.mEnemyTeamList);
+        Steps(1);
+        Assert.True(ai.mIsDead);
+        Assert.DoesNotContain(ai, BattleContext.Instance.mEnemyTeamList);
+        Assert.False(ai.mUnitViewComponent.mGameObject.activeSelf);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
 }

@@ -20,9 +20,23 @@ public class CombatSceneTests
         return BattleContext.Instance;
     }
 
-    static BattleContext Task()
+    static BattleContext Task(int stage = 0)
     {
-        return Enter(() => GameFunction.EnterTaskScene("Task_1", 0));
+        return Enter(() => GameFunction.EnterTaskScene("Task_1", stage));
+    }
+
+    static UnitEntity Only(BattleContext battle, string unitId)
+    {
+        return battle.mEnemyTeamList.Single(e => e.mUnitDataObject.Id == unitId);
+    }
+
+    static void KillAllBut(BattleContext battle, UnitEntity kept)
+    {
+        foreach (UnitEntity enemy in battle.mEnemyTeamList.Where(e => e != kept).ToList())
+        {
+            enemy.mAttributeComponent.AddHP(-10000);
+        }
+        Steps(2);
     }
 
     /// <summary>The GameOverDialog once it has started.</summary>
@@ -184,5 +198,79 @@ public class CombatSceneTests
         Assert.Equal(left - 1, GameManager.Instance.mCountDownTime);
         GameManager.Instance.mCountDownTime = 1;
         Assert.True(GameOver(70).mLoseAdventureRoot.activeSelf);
+    }
+
+    [Fact]
+    public void ArcherOfBattleScene2KeepsItsDistanceAndItsArrowsFlyToThePlayer()
+    {
+        var battle = Task(1);
+        UnitEntity player = battle.mPlayerUnit;
+        UnitEntity archer = Only(battle, "Enemy_Archer");
+        KillAllBut(battle, archer);
+        int full = player.mAttributeComponent[AttributeType.Hp];
+        Assert.True(GameRun.StepUntil(() => battle.transform.Find("Arrow(Clone)") != null, 120));
+        Assert.Equal(full, player.mAttributeComponent[AttributeType.Hp]);
+        Assert.True(GameRun.StepUntil(() => player.mAttributeComponent[AttributeType.Hp] < full, 60));
+        Assert.Null(battle.transform.Find("Arrow(Clone)"));
+        Assert.True((archer.mPosition - player.mPosition).magnitude > 2);
+        int attack = archer.mAttributeComponent[AttributeType.AttackPower];
+        Assert.Contains(full - player.mAttributeComponent[AttributeType.Hp], new[] { attack, attack * 3 / 2 });
+    }
+
+    [Fact]
+    public void BossOfBattleScene3ReleasesItsSkillsJumpsBackWhenHitAndFallsWithTheBandits()
+    {
+        var battle = Task(2);
+        UnitEntity boss = Only(battle, "Enemy_Boss");
+        KillAllBut(battle, boss);
+        Assert.True(GameRun.StepUntil(() => boss.GetSkillAbility("Boss_Rush").mCooldownTime > 0 && boss.GetSkillAbility("Boss_Skill").mCooldownTime > 0, 300));
+
+        battle.mIsAIEnable = false;
+        Steps(60);
+        UnitEntity player = battle.mPlayerUnit;
+        player.mPosition = boss.mPosition - new Vector3(1.2f, 0, 0);
+        float x = boss.mPosition.x;
+        Up(Down(0));
+        Assert.Equal(x + 1.5f, boss.mPosition.x, 1);
+
+        Assert.Null(GameRun.Find<GameOverDialog>());
+        boss.mAttributeComponent.AddHP(-10000);
+        Assert.True(GameOver().mWinTaskRoot.activeSelf);
+    }
+
+    [Fact]
+    public void DaDaoQuickTapsRunItsComboInTurnAndItsChargeLeavesAfterimages()
+    {
+        var battle = Enter(() =>
+        {
+            UserModel.Instance.UnlockNewWeapon("DaDao");
+            UserModel.Instance.WearWeapon("DaDao");
+            GameFunction.EnterTaskScene("Task_1", 0);
+        });
+        battle.mIsAIEnable = false;
+        battle.mPlayerUnit.mPosition = battle.mEnemyTeamList[0].mPosition - new Vector3(1.2f, 0, 0);
+        var log = new System.IO.StringWriter();
+        System.IO.TextWriter stderr = System.Console.Error;
+        System.Console.SetError(log);
+        try
+        {
+            for (int i = 0; i < 3; i++)
+            {
+                Up(Down(0), 9);
+            }
+            Steps(30);
+        }
+        finally
+        {
+            System.Console.SetError(stderr);
+        }
+        var released = System.Text.RegularExpressions.Regex.Matches(log.ToString(), "创建技能执行器:(\\S+)")
+            .Cast<System.Text.RegularExpressions.Match>().Select(m => m.Groups[1].Value);
+        Assert.Equal(new[] { "大刀劈", "大刀劈·一", "大刀劈·二", "大刀劈·三" }, released);
+
+        GameRun.Find<GameUiController>().ButtonClick("skill1");
+        Assert.True(GameRun.StepUntil(() => battle.GetComponentsInChildren<EffectAfterimage>()
+            .Any(e => e.transform.Cast<Transform>().Count(copy => copy.gameObject.activeSelf) > 2), 60));
+        Assert.True(GameRun.StepUntil(() => battle.GetComponentsInChildren<EffectAfterimage>().Length == 0, 60));
     }
 }

@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The map parts as host/MapObjects.cs places them in the tutorial scene and BattleScene1.
+// The map parts as host/MapObjects.cs places them in the tutorial scene and BattleScene1, and the blade of Unit/Player.
 public class MapTests
 {
     static UnitEntity Enter(System.Action enter)
@@ -220,5 +220,21 @@ public class MapTests
         Put(player, -3, 0);
         Steps(90);
         Assert.Equal(TrapStatus.Open, trap.mTrapStatus);
+    }
+
+    [Fact]
+    public void BladeOfThePlayersPrefabBreaksTheBarrelOnlyWhileAnAttackPlays()
+    {
+        UnitEntity player = Task();
+        var blade = player.mUnitViewComponent.mGameObject.transform.Find("Weapon").GetComponent<Collider2D>();
+        var barrel = Part<UnitController>("Barrel");
+        Assert.Equal(Constant.TAG_WEAPON, blade.tag);
+        Put(player, -4.5f, 0);
+        Steps(30);
+        Assert.False(blade.enabled);
+        Assert.NotSame(barrel.mDeadSprite, barrel.mSprite.sprite);
+        GameRun.Find<GameUiController>().ButtonClick("skill2");
+        Steps(30);
+        Assert.Same(barrel.mDeadSprite, barrel.mSprite.sprite);
     }
 }
