@@ -227,8 +227,8 @@ internal static class Program
         {
             Print(root.transform, 1);
         }
-        // The units in the field, and the player's power (the HUD does not show it).
-        foreach (SydaVan.UnitViewBase unit in EngineLoop.RootObjects.Select(r => r.GetComponent<SydaVan.UnitViewBase>()).Where(u => u != null && u.mUnitEntity != null))
+        // The units in the field (a removed one is hidden), and the player's power (the HUD does not show it).
+        foreach (SydaVan.UnitViewBase unit in EngineLoop.RootObjects.Select(r => r.GetComponent<SydaVan.UnitViewBase>()).Where(u => u != null && u.mUnitEntity != null && u.gameObject.activeSelf))
         {
             Vector3 p = unit.transform.position;
             Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  unit {0} ({1:0.00}, {2:0.00}) hp {3}/{4}", unit.name, p.x, p.y, unit.mHp, unit.mMaxHp));
