@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ET;
 using SydaVan;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -203,6 +204,27 @@ public static class GameFunction
     public static float GetDirectionRotation(DirectionFinder directionFinder, UnitEntity creator, UnitEntity target, Vector3 targetPosition)
     {
         return CreateExecData(creator, target, targetPosition).GetDirection(creator, directionFinder);
+    }
+
+    /// <summary>
+    /// 单位对目标（或坐标）释放技能：返回已开始的释放动作执行器
+    /// </summary>
+    public static ActionExecutionEntity ReleaseSkill(UnitEntity unit, SkillAbilityEntity skill, UnitEntity target, Vector3 point)
+    {
+        var action = new ActionReleaseSkill(ActionExcutionReason.SkillRelease) { mSkillData = skill.mSkillData };
+        action.mExcutorUnit.mSpecifyUnit = unit;
+        action.mTargetUnit.mSpecifyUnit = target;
+        action.mPositionFinder.mPositionFinderType = PositionFinderType.Input;
+        var execData = new ExecData
+        {
+            mSkillReleaseUnit = unit,
+            mSkillAttackedUnit = target,
+            mSkillAbilityEntity = skill,
+            mInputPoint = point
+        };
+        ActionExecutionEntity execution = action.CreateExecution(execData);
+        execution.BeginExecute().Coroutine();
+        return execution;
     }
 
     static ExecData CreateExecData(UnitEntity executor, UnitEntity target, Vector3 inputPoint)

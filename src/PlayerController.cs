@@ -143,19 +143,7 @@ public class PlayerController : CustomBehaviour
         Vector3 point = target != null
             ? target.mPosition
             : unit.mPosition + MathHelper.GetDirectionByRotation(unit.mUnitViewComponent.GetRotation());
-        var action = new ActionReleaseSkill(ActionExcutionReason.SkillRelease) { mSkillData = skill.mSkillData };
-        action.mExcutorUnit.mSpecifyUnit = unit;
-        action.mTargetUnit.mSpecifyUnit = target;
-        action.mPositionFinder.mPositionFinderType = PositionFinderType.Input;
-        var execData = new ExecData
-        {
-            mSkillReleaseUnit = unit,
-            mSkillAttackedUnit = target,
-            mSkillAbilityEntity = skill,
-            mInputPoint = point
-        };
-        mSkillExecution = action.CreateExecution(execData);
-        mSkillExecution.BeginExecute().Coroutine();
+        mSkillExecution = GameFunction.ReleaseSkill(unit, skill, target, point);
     }
 
     private static bool IsExecuting(ExecutionEntity execution)

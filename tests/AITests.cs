@@ -40,9 +40,7 @@ public class AITests
     [Fact]
     public void TutorialBanditsWalkUpToThePlayerAndHitIt()
     {
-        TestEnv.Fresh();
-        GameRun.Start();
-        Assert.True(GameRun.StepUntil(() => GameRun.Find<LoginDialog>() != null));
+        GameRun.Login();
         GameRun.Find<LoginDialog>().ButtonClick();
         Assert.True(GameRun.StepUntil(() => SceneManager.GetActiveScene().name == Constant.TUTORIAL_SCENE_NAME && BattleContext.Instance?.mPlayerUnit != null, 10));
         UnitEntity player = BattleContext.Instance.mPlayerUnit;

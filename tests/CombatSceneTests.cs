@@ -8,16 +8,9 @@ using Xunit;
 
 public class CombatSceneTests
 {
-    /// <summary>Starts the game to the login dialog, then enters a scene as the game does.</summary>
     static BattleContext Enter(System.Action enter)
     {
-        TestEnv.Fresh();
-        GameRun.Start();
-        Assert.True(GameRun.StepUntil(() => GameRun.Find<LoginDialog>() != null));
-        enter();
-        Assert.True(GameRun.StepUntil(() => GameRun.Find<GameUiController>() != null && BattleContext.Instance.mPlayerUnit != null, 10));
-        Steps(2);
-        return BattleContext.Instance;
+        return GameRun.Enter(enter);
     }
 
     static BattleContext Task(int stage = 0)

@@ -13,15 +13,9 @@ public class HomeTests
         GameRun.StepUntil(() => false, frames);
     }
 
-    /// <summary>Starts the game to the login dialog, then enters a scene as the game does.</summary>
     static UserModel Enter(System.Action enter)
     {
-        TestEnv.Fresh();
-        GameRun.Start();
-        Assert.True(GameRun.StepUntil(() => GameRun.Find<LoginDialog>() != null));
-        enter();
-        Assert.True(GameRun.StepUntil(() => GameRun.Find<GameUiController>() != null && BattleContext.Instance.mPlayerUnit != null, 10));
-        Steps(2);
+        GameRun.Enter(enter);
         return UserModel.Instance;
     }
 

@@ -9,13 +9,7 @@ public class MapTests
 {
     static UnitEntity Enter(System.Action enter)
     {
-        TestEnv.Fresh();
-        GameRun.Start();
-        Assert.True(GameRun.StepUntil(() => GameRun.Find<LoginDialog>() != null));
-        enter();
-        Assert.True(GameRun.StepUntil(() => GameRun.Find<GameUiController>() != null && BattleContext.Instance.mPlayerUnit != null, 10));
-        Steps(2);
-        BattleContext.Instance.mIsAIEnable = false;
+        GameRun.Enter(enter).mIsAIEnable = false;
         return BattleContext.Instance.mPlayerUnit;
     }
 
@@ -113,12 +107,7 @@ public class MapTests
         Assert.True(GameRun.Find<GameOverDialog>().mWinTutorialRoot.activeSelf);
         EngineLoop.ApplicationFocus(false);
 
-        string prefs = System.Environment.GetEnvironmentVariable("UNITY_PLAYERPREFS_DIR");
-        TestEnv.Fresh();
-        System.Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_DIR", prefs);
-        EngineLoop.Reset();
-        GameRun.Start();
-        Assert.True(GameRun.StepUntil(() => GameRun.Find<LoginDialog>() != null));
+        GameRun.Restart();
         GameRun.Find<LoginDialog>().ButtonClick();
         Assert.True(GameRun.StepUntil(() => SceneManager.GetActiveScene().name == Constant.HOME_SCENE_NAME, 10));
     }

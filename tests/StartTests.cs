@@ -42,19 +42,12 @@ public class StartTests
     [Fact]
     public void SavedUserIsFoundOnTheNextStartAndLeadsHome()
     {
-        TestEnv.Fresh();
-        GameRun.Start();
-        Assert.True(GameRun.StepUntil(() => GameRun.Find<LoginDialog>() != null));
+        GameRun.Login();
         UserModel.Instance.mGold = 4321;
         UserModel.Instance.mIsFinishTutorial = true;
         EngineLoop.ApplicationFocus(false);
 
-        string prefs = System.Environment.GetEnvironmentVariable("UNITY_PLAYERPREFS_DIR");
-        TestEnv.Fresh();
-        System.Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_DIR", prefs);
-        EngineLoop.Reset();
-        GameRun.Start();
-        Assert.True(GameRun.StepUntil(() => GameRun.Find<LoginDialog>() != null));
+        GameRun.Restart();
         Assert.Equal(4321, UserModel.Instance.mGold);
         GameRun.Find<LoginDialog>().ButtonClick();
         Assert.True(GameRun.StepUntil(() => SceneManager.GetActiveScene().name == Constant.HOME_SCENE_NAME, 10));

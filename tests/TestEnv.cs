@@ -68,6 +68,34 @@ public static class GameRun
         EngineLoop.RunRuntimeInitializers(typeof(StartScene).Assembly);
     }
 
+    /// <summary>A fresh start up to the login dialog.</summary>
+    public static void Login()
+    {
+        TestEnv.Fresh();
+        Start();
+        Assert.True(StepUntil(() => Find<LoginDialog>() != null));
+    }
+
+    /// <summary>Starts the game again on the same saves, up to the login dialog.</summary>
+    public static void Restart()
+    {
+        string prefs = Environment.GetEnvironmentVariable("UNITY_PLAYERPREFS_DIR");
+        TestEnv.Fresh();
+        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_DIR", prefs);
+        Start();
+        Assert.True(StepUntil(() => Find<LoginDialog>() != null));
+    }
+
+    /// <summary>Starts the game to the login dialog, then enters a scene as the game does.</summary>
+    public static SydaVan.BattleContext Enter(System.Action enter)
+    {
+        Login();
+        enter();
+        Assert.True(StepUntil(() => Find<GameUiController>() != null && SydaVan.BattleContext.Instance.mPlayerUnit != null, 10));
+        StepUntil(() => false, 2);
+        return SydaVan.BattleContext.Instance;
+    }
+
     /// <summary>Steps 1/60 s frames until done() holds; false if it does not within the limit.</summary>
     public static bool StepUntil(System.Func<bool> done, int maxFrames = 600)
     {

@@ -90,19 +90,7 @@ namespace SydaVan
             {
                 unit.mAttackComponent.ResetCoolTime();
             }
-            var action = new ActionReleaseSkill(ActionExcutionReason.SkillRelease) { mSkillData = skill.mSkillData };
-            action.mExcutorUnit.mSpecifyUnit = unit;
-            action.mTargetUnit.mSpecifyUnit = mTargetUnit;
-            action.mPositionFinder.mPositionFinderType = PositionFinderType.Input;
-            var execData = new ExecData
-            {
-                mSkillReleaseUnit = unit,
-                mSkillAttackedUnit = mTargetUnit,
-                mSkillAbilityEntity = skill,
-                mInputPoint = mTargetUnit.mPosition
-            };
-            unit.mBehaviorComponent.mCurBehaviorExecution = action.CreateExecution(execData);
-            unit.mBehaviorComponent.mCurBehaviorExecution.BeginExecute().Coroutine();
+            unit.mBehaviorComponent.mCurBehaviorExecution = GameFunction.ReleaseSkill(unit, skill, mTargetUnit, mTargetUnit.mPosition);
         }
     }
 }
