@@ -194,7 +194,7 @@ public class AudioManager : MonoBehaviour
             return;
         }
         tempTransform.GetComponent<AudioSource>().Stop();
-        GameObject.Destroy(tempTransform.gameObject, audioClip.length);
+        GameObject.Destroy(tempTransform.gameObject);
     }
 
     /// <summary>

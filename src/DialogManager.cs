@@ -71,21 +71,22 @@ public class DialogManager : MonoBehaviour
         // "UI/ShopDialog.prefab" gives "ShopDialog". The prefab must therefore carry a BaseDialog
         // subclass of exactly that name.
         string tmpStr = resArr[resArr.Length - 1].Split('.')[0];
+        string key = customKey ?? dialogRes;
         // An open dialog is not created twice: it is brought to the front with SetAsLastSibling
         // and given the new parameters.
-        if (m_dlgCreated.ContainsKey(dialogRes))
+        if (m_dlgCreated.ContainsKey(key))
         {
             Debug.LogError("dialog exist:" + dialogRes);
-            BaseDialog dlg = m_dlgCreated[dialogRes];
+            BaseDialog dlg = m_dlgCreated[key];
             dlg.transform.SetAsLastSibling();
             dlg.SetParameter(parameters);
             return;
         }
         //load gameobject
         GameObject prefab = null;
-        if (loadedFabs.ContainsKey(dialogRes))
+        if (loadedFabs.ContainsKey(key))
         {
-            prefab = loadedFabs[dialogRes];
+            prefab = loadedFabs[key];
         }
         else
         {

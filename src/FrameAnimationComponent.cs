@@ -66,7 +66,7 @@ public class FrameAnimationComponent : MonoBehaviour {
 					curIndex %= curSprites.Length;
 					if (!loop)
 					{
-						PlayFrame(curIndex);
+						PlayFrame(curSprites.Length - 1);
 						Stop();
 						return;
 					}
@@ -131,8 +131,8 @@ public class FrameAnimationComponent : MonoBehaviour {
 	}
 	public void StopAndSetFrame(int index)
 	{
-		Stop();
 		PlayFrame(index);
+		Stop();
 	}
 
 	public bool IsPlaying()

@@ -80,6 +80,10 @@ public class FurnishingItemCtrl : MonoBehaviour
         
         UserModel.Instance.UpdateFurnishings(mFurnishID, level);
         ShowInfo(mFurnishID, level);
+        if (StaticDataInterface.Furnitures.GetFurnitureDatasByIDAndLevel(mFurnishID, level + 1) == null)
+        {
+            mLevelUpRoot.SetActive(false);
+        }
 
         Image effectImage = Instantiate(mEffect);
         effectImage.transform.SetParent(mEffect.transform.parent);

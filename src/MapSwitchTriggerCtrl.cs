@@ -72,7 +72,8 @@ public class MapSwitchTriggerCtrl : CustomBehaviour
             }
         }
         else if (mTrapCtrl.mTriggerType == TrapTriggerType.Interactive) {
-            // This branch does not check the collider's tag; it only arms the switch.
+            // Only the player arms the switch, as only the player's exit disarms it.
+            if (collision.tag != Constant.TAG_PLAYER) { return; }
             ChangeSwitch(true);
         }
     }
@@ -130,9 +131,9 @@ public class MapSwitchTriggerCtrl : CustomBehaviour
 
     public float PlaySwitchAnim() {
         float delayTime = 0.3f;
-        // The lever toggles between 0 and 90 degrees. The test is an exact match, so a lever
-        // caught mid-rotation (z at 45, say) always heads for 90.
-        if (mSwitchSprite.transform.localEulerAngles.z == 90)
+        // The lever toggles between 0 and 90 degrees. The test allows for the readback's rounding,
+        // so a lever caught mid-rotation (z at 45, say) still heads for 90.
+        if (Mathf.Abs(mSwitchSprite.transform.localEulerAngles.z - 90) < 1f)
         {
             mSwitchSprite.transform.DORotate(new Vector3(0, 0, 0), delayTime);
         }

@@ -1,9 +1,9 @@
 /*
  * Player info panel. Start caches the level-up row for the current level and the worn weapon's
  * data, then fills the weapon and skill slots, the level and experience section, and the summed
- * attributes. Weapon and skill-level messages redraw only the weapon section, which reads the worn
- * weapon from UserModel on each call. The attribute totals and the skill buttons use mWeaponData
- * cached in Start. Upgrading checks experience, gold and diamonds, deducts gold and diamonds,
+ * attributes. Weapon and skill-level messages redraw the weapon section, which reads the worn
+ * weapon from UserModel on each call. The attribute totals and the skill buttons use mWeaponData,
+ * cached in Start and again on each weapon message, which also redraws the totals. Upgrading checks experience, gold and diamonds, deducts gold and diamonds,
  * raises the level, reloads the row and redraws the level and attribute sections.
  */
 using System;
@@ -78,7 +78,10 @@ public class PlayerInfoDialog : BaseDialog, IMessageHandler
     {
         if (route == Constant.MSG_UPDATE_WEAPON)
         {
+            mWeaponID = UserModel.Instance.mCurWearWeaponID;
+            mWeaponData = StaticDataInterface.WeaponInfo.GetData(mWeaponID);
             InitWeapon();
+            InitRoleAttributeInfo();
         }
         else if(route == Constant.MSG_UPDATE_SKILL_LEVEL)
         {
@@ -200,7 +203,7 @@ public class PlayerInfoDialog : BaseDialog, IMessageHandler
                 break;
             case "skill1":
             {
-                // The skill dialog receives the cached mWeaponData and its SkillList entry at
+                // The skill dialog receives mWeaponData and its SkillList entry at
                 // index 0, under the keys exactly as spelled.
                 var parame = new Dictionary<string, object>
                 {

@@ -92,11 +92,10 @@ public class PlayerPrefsEx
         string json = PlayerPrefs.GetString(key);
         if (string.IsNullOrEmpty(json))
         {
-            return default(T);
+            return defaultValue;
         }
         T obj = SerializeHelper.BinaryDeSerilalizeByString<T>(json);
-        // defaultValue is used only when the stored string deserializes to null; a missing or
-        // empty key still returns default(T).
+        // defaultValue is also used when the stored string deserializes to null.
         if (obj == null)
         {
             return defaultValue;

@@ -20,6 +20,8 @@ public class PopComponent : MonoBehaviour
 
     private Action cbOK;
     private Action cbCancel;
+    private string mDefaultOkText;
+    private string mDefaultCancelText;
 
     private static PopComponent gManager;
 
@@ -34,7 +36,8 @@ public class PopComponent : MonoBehaviour
     }
     void Start()
     {
-
+        mDefaultOkText = textOk.text;
+        mDefaultCancelText = textCancel.text;
     }
 
     public void AddPopDialog(string content, Action cbOK, Action cbCancel, string okText = "", string cancelText = "")
@@ -42,6 +45,8 @@ public class PopComponent : MonoBehaviour
         StartCoroutine(ShowUIAnimation());
         rootNode.SetActive(true);
         this.content.text = content;
+        textOk.text = string.IsNullOrEmpty(okText) ? mDefaultOkText : okText;
+        textCancel.text = string.IsNullOrEmpty(cancelText) ? mDefaultCancelText : cancelText;
 
         if (cbOK == null && cbCancel != null)
         {
@@ -53,7 +58,7 @@ public class PopComponent : MonoBehaviour
             this.cbOK = cbOK;
             this.cbCancel = cbCancel;
         }
-        cancelBtn.SetActive(cbCancel != null);
+        cancelBtn.SetActive(this.cbCancel != null);
     }
 
     /// <summary>

@@ -82,6 +82,9 @@ public class ReuseScrollRectCtrl : MonoBehaviour {
 
     //监听滚动面板移动
     void OnScrollRectDrag(Vector2 vector2) {
+        if (itemStructs.Count == 0) {
+            return;
+        }
         isUp = scrollDragY > vector2.y;
         scrollDragY = vector2.y;
         float diffY = -Mathf.Clamp01(1f - vector2.y) * (content.sizeDelta.y - viewWindowHeight);
@@ -121,6 +124,9 @@ public class ReuseScrollRectCtrl : MonoBehaviour {
             position = new Vector3(position.x, -(i * heightAndGap + itemHeight * 0.5f), position.z);
             itemStruct.transform.localPosition = position;
             UpdateUIData(i, i);
+        }
+        if (itemStructs.Count == 0) {
+            return;
         }
         headItem = itemStructs[0];
         tailItem = itemStructs[itemStructs.Count - 1];

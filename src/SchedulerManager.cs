@@ -105,9 +105,13 @@ public class SchedulerManager
             return;
         }
         // Iterating a copy lets callbacks add or remove timers; the copy shares the SchedulerItem
-        // objects, so time updates reach the real entries.
+        // objects, so time updates reach the real entries, and a timer removed meanwhile is skipped.
         foreach (KeyValuePair<System.Action, SchedulerItem> keyV in new Dictionary<System.Action, SchedulerItem>(schedulerList))
         {
+            if (!schedulerList.ContainsKey(keyV.Key))
+            {
+                continue;
+            }
             keyV.Value.mTime += Time.deltaTime;
             if (keyV.Value.mTime >= keyV.Value.mIntervalTime)
             {

@@ -158,7 +158,7 @@ public class SelfPlayerController : PlayerController
     //***摄像机运镜***//
     void UpdateCamera()
     {
-        if (BattleContext.Instance.mPlayerUnit.mIsDead)      //玩家死亡的时候摄像机要停止移动
+        if (BattleContext.Instance.mPlayerUnit == null || BattleContext.Instance.mPlayerUnit.mIsDead)      //玩家死亡的时候摄像机要停止移动
         {
             return;
         }

@@ -78,6 +78,11 @@ public class SkillLibraryDialog : BaseDialog, IMessageHandler
             {
                 return;
             }
+            if (StaticDataInterface.SkillLibrary.GetSkillDatasByID(UserModel.Instance.mSkillLibraryLevel + 1) == null
+                || GameFunction.GetHomeLevel() < StaticDataInterface.SkillLibrary.GetSkillDatasByID(UserModel.Instance.mSkillLibraryLevel).RequireHomeLevel)
+            {
+                return;
+            }
 
             UserModel.Instance.mSkillLibraryLevel += 1;
             UserModel.Instance.mSkillLibraryCD = Constant.SKILL_LIBRARY_CD;

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 
 [AddComponentMenu("Custom/FrameAnimation (UI)")]
-[RequireComponent(typeof(Sprite))]
+[RequireComponent(typeof(SpriteRenderer))]
 [DisallowMultipleComponent()]
 public class SpriteFrameAnimationComponent : MonoBehaviour
 {

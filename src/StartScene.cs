@@ -58,7 +58,7 @@ public class StartScene : MonoBehaviour
             Config.VERSION_LANGUARE = lan;
             return;
         }
-        if (Application.systemLanguage == SystemLanguage.Chinese)
+        if (Application.systemLanguage == SystemLanguage.Chinese || Application.systemLanguage == SystemLanguage.ChineseSimplified)
         {
             Config.VERSION_LANGUARE = "ZH";
         }

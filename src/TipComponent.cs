@@ -37,6 +37,7 @@ public class TipComponent : MonoBehaviour
             {
                 Destroy(tipObject);
                 mTipPrefabObjects.Remove(tipObject);
+                i--;
             }
         }
     }

@@ -37,7 +37,7 @@ public class TutorialCtrl : MonoBehaviour
             return;
         }
         mCurInteractiveSwitch = interactiveSwitch;
-        switch (mSelfPlayerCtrl.mGameSwitch)
+        switch (interactiveSwitch)
         {
             //移动引导
             case GameInteractiveSwitch.Tutorial_Move:

@@ -14,6 +14,8 @@ public class UnitController : MonoBehaviour
 
     public AudioClip mAudioClicp;
 
+    private bool mIsDead;
+
     void Start()
     {
     }
@@ -25,6 +27,11 @@ public class UnitController : MonoBehaviour
 
     public void Dead()
     {
+        if (mIsDead)
+        {
+            return;
+        }
+        mIsDead = true;
         // Each component is checked before it is destroyed, because units may lack any of them.
         Rigidbody2D body = gameObject.GetComponent<Rigidbody2D>();
         if (body != null)
@@ -67,8 +74,8 @@ public class UnitController : MonoBehaviour
 
     public void OnTriggerStay2D(Collider2D collision)
     {
-        // The stay callback also catches weapons that were already overlapping, so Dead can run
-        // more than once before the collider's deferred removal takes effect.
+        // The stay callback also catches weapons that were already overlapping; Dead acts only
+        // once, though calls can come before the collider's deferred removal takes effect.
         if (collision.tag == Constant.TAG_WEAPON)
         {
             Dead();

@@ -305,6 +305,7 @@ public class UserModel
         mCurLevel = level;
         Static_UserPlayer_t playerData = StaticDataInterface.UserPlayer.GetPlayerDataByLevel(level - 1);
         mCurExp -= playerData.CostExp;
+        mUserInfoChanged = true;
     }
 
     /// <summary>

@@ -111,7 +111,7 @@ public class WorldTimeManager : MonoBehaviour {
 			byte[] timeData = new byte[48];
 			timeData[0] = 027;
 			IPEndPoint ipEndPoint = new IPEndPoint(Dns.GetHostEntry(server).AddressList[0], 123);
-			Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+			using Socket socket = new Socket(ipEndPoint.AddressFamily, SocketType.Dgram, ProtocolType.Udp);
 			socket.ReceiveTimeout = 3000 + 1000;
 			socket.Connect(ipEndPoint);
 			socket.Send(timeData);

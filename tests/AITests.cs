@@ -116,6 +116,24 @@ public class AITests
     {
         Battle();
         var keep = new Action_KeepDistance(ActionExcutionReason.Behavior) { mDistance = 0.3f, mContinueTime = 0.5f };
+        // Begun with no foe to keep from, it ends quietly.
+        UnitEntity lone = Unit(GroupType.EnemyTeam, -9, true, new UnitAIDataConfig());
+        ActionExecutionEntity alone = keep.CreateExecution(new ExecData { mBehaviorExcutorUnit = lone });
+        var stderr = System.Console.Error;
+        var log = new System.IO.StringWriter();
+        System.Console.SetError(log);
+        try
+        {
+            alone.BeginExecute().Coroutine();
+            Steps(0.1f);
+        }
+        finally
+        {
+            System.Console.SetError(stderr);
+        }
+        Assert.True(alone.IsDisposed);
+        Assert.DoesNotContain("Error", log.ToString());
+        Entity.Destroy(lone);
         UnitEntity ai = Unit(GroupType.EnemyTeam, 0, true, new UnitAIDataConfig { mActionList = { keep } });
         ai.mBuffStatusCounts[StatusType.MoveForbid] = 1;
         Unit(GroupType.SelfTeam, 6);

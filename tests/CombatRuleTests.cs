@@ -310,6 +310,24 @@ public class CombatRuleTests
     }
 
     [Fact]
+    public void EntityTimersRemovedOrDestroyedInTheSamePassDoNotFireAndADestroyedEntityIsNotListed()
+    {
+        Battle();
+        var entity = Entity.Create<EventManager>();
+        Assert.Contains(entity, Entity.Master.Entities[typeof(EventManager)]);
+        int fired = 0;
+        long removed = 0;
+        entity.StartSchedulerOnce(() => entity.RemoveScheduler(removed), 0.1f);
+        removed = entity.StartSchedulerOnce(() => fired++, 0.1f);
+        entity.StartSchedulerOnce(() => Entity.Destroy(entity), 0.1f);
+        entity.StartSchedulerOnce(() => fired++, 0.1f);
+        entity.Update(0.2f);
+        Assert.Equal(0, fired);
+        Assert.True(entity.IsDisposed);
+        Assert.DoesNotContain(entity, Entity.Master.Entities[typeof(EventManager)]);
+    }
+
+    [Fact]
     public void BehaviourLockHoldsUntilUnlockedOrItsTimeIsUp()
     {
         Battle();

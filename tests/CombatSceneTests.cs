@@ -82,6 +82,10 @@ public class CombatSceneTests
     public void TestSceneDragMovesThePlayer()
     {
         TestEnv.Fresh();
+        new GameObject("Battle").AddComponent<BattleContext>();
+        new GameObject("Player").AddComponent<SelfPlayerController>();
+        Steps(1); // no player unit yet
+        Assert.Empty(EngineLoop.Exceptions);
         GameRun.Start("TestScene");
         Steps(2);
         Down(100);

@@ -30,6 +30,7 @@ public class FoundationTests
         Assert.Equal(5, loaded.mAdventures["Adv1"][2]);
         Assert.Empty(log.Routes);
         Assert.Null(PlayerPrefsEx.GetObject<UserModel>("missing"));
+        Assert.Same(user, PlayerPrefsEx.GetObject("missing", user));
     }
 
     [Fact]

@@ -175,6 +175,13 @@ public class HomeTests
         library.ButtonClick("study");
         Assert.Equal(2, user.mSkillLibraryLevel);
         Assert.Equal(Constant.SKILL_LIBRARY_CD, user.mSkillLibraryCD);
+        user.mSkillLibraryCD = 0;
+        library.ButtonClick("study"); // level 2 asks a home level of 8, the home has 5
+        Assert.Equal(2, user.mSkillLibraryLevel);
+        user.mFurnishings[Constant.FURNITURE_TASK] = 20;
+        user.mSkillLibraryLevel = 5;
+        library.ButtonClick("study"); // the highest level
+        Assert.Equal(5, user.mSkillLibraryLevel);
     }
 
     [Fact]
@@ -200,7 +207,8 @@ public class HomeTests
     public void WeaponDialogUnlocksForGoldAndWearsTheWeapon()
     {
         UserModel user = Home();
-        var dialog = Open<WeaponDialog>(() => Hud("weapon"));
+        var info = Open<PlayerInfoDialog>(() => Hud("talent"));
+        var dialog = Open<WeaponDialog>(() => info.ButtonClick("weapon"));
         dialog.ButtonClick("next");
         dialog.ButtonClick("wear");
         Assert.Equal("TaiDao", user.mCurWearWeaponID);
@@ -215,6 +223,11 @@ public class HomeTests
         Assert.Equal("DaDao", user.mCurWearWeaponID);
         Assert.Equal("大刀", GameRun.Find<GameUiController>().mWeaponName.text);
         Assert.True(dialog.mWearingRoot.activeSelf);
+        // The open info dialog sums and hands on the worn weapon.
+        Assert.Equal((StaticDataInterface.UserPlayer.GetPlayerDataByLevel(1).Attack + 18).ToString(), info.mAttackValue.text);
+        info.ButtonClick("skill1");
+        Steps(1);
+        Assert.Equal(StaticDataInterface.WeaponInfo.GetData("DaDao").SkillList[0].Name, GameRun.Find<SkillDialog>().mSkillName.text);
     }
 
     [Fact]
@@ -299,6 +312,21 @@ public class HomeTests
     }
 
     [Fact]
+    public void ADialogUnderACustomKeyIsOpenedOnceAndAgainAfterClosing()
+    {
+        Home();
+        DialogManager.Instance.CreateDialog("UI/Task/TaskDialog", null, "tasks");
+        DialogManager.Instance.CreateDialog("UI/Task/TaskDialog", null, "tasks");
+        Steps(1);
+        Assert.Single(EngineLoop.RootObjects.SelectMany(g => g.GetComponentsInChildren<TaskDialog>()));
+        Assert.True(DialogManager.Instance.DestroyDialog("tasks"));
+        Steps(1);
+        DialogManager.Instance.CreateDialog("UI/Task/TaskDialog", null, "tasks");
+        Steps(1);
+        Assert.NotNull(GameRun.Find<TaskDialog>());
+    }
+
+    [Fact]
     public void LoadingCircleShowsAfterItsDelayUnlessRemovedFirst()
     {
         Home();
@@ -328,7 +356,12 @@ public class HomeTests
         Assert.Equal(1, Time.timeScale);
         Assert.Null(GameRun.Find<SettingDialog>());
 
+        var pop = GameRun.Find<PopComponent>();
+        DialogManager.Instance.AddPopDialog("?", () => { }, () => { }, "Yes", "No");
+        Assert.Equal("Yes No", pop.textOk.text + " " + pop.textCancel.text);
+        pop.ButtonEvent("cancel");
         Hud("Home");
+        Assert.Equal("OK Cancel", pop.textOk.text + " " + pop.textCancel.text);
         GameRun.Find<PopComponent>().ButtonEvent("cancel");
         Steps(2);
         Assert.Equal("BattleScene1", SceneManager.GetActiveScene().name);

@@ -64,6 +64,8 @@ public class MapTests
         Tap(100, 20);
         Assert.True(player.mPosition.x > 1);
         Assert.False(tutorial.mTutorialMove.activeSelf || tutorial.mIsTutorialing);
+        tutorial.ShowTutorial(GameInteractiveSwitch.Tutorial_Attack);
+        Assert.True(tutorial.mTutorialAttack.activeSelf); // the step asked for, wherever the player stands
 
         Put(player, 1.5f, 0);
         Put(player, 3, 0);
@@ -144,6 +146,11 @@ public class MapTests
         Tap();
         Steps(30);
         Assert.Equal(TrapStatus.Close, trap.mTrapStatus); // a tap elsewhere does nothing
+        UnitEntity bandit = BattleContext.Instance.mEnemyTeamList[0];
+        Vector3 stand = bandit.mPosition;
+        Put(bandit, -3, 3);
+        Put(bandit, stand.x, stand.y);
+        Assert.False(trap.mIsWaitingInteractive); // an enemy passing through does not arm it
         Put(player, -3, 3);
         Assert.True(trap.mIsWaitingInteractive);
         Tap();

@@ -23,6 +23,8 @@ public class StartTests
     public void StartLoadsToTheLoginDialogWhichEntersTheTutorial()
     {
         TestEnv.Fresh();
+        Config.VERSION_LANGUARE = "EN";
+        System.Environment.SetEnvironmentVariable("UNITY_SYSTEM_LANGUAGE", "ChineseSimplified");
         GameRun.Start();
         int best = 0;
         Assert.True(GameRun.StepUntil(() =>
@@ -33,6 +35,8 @@ public class StartTests
         }));
         Assert.Equal(100, best);
         Assert.Empty(EngineLoop.Exceptions);
+        System.Environment.SetEnvironmentVariable("UNITY_SYSTEM_LANGUAGE", null);
+        Assert.Equal("ZH", Config.VERSION_LANGUARE);
 
         GameRun.Find<LoginDialog>().ButtonClick();
         Assert.True(GameRun.StepUntil(() => SceneManager.GetActiveScene().name == Constant.TUTORIAL_SCENE_NAME, 10));

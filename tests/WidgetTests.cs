@@ -38,13 +38,18 @@ public class WidgetTests
         Assert.Same(Frames[1], image.overrideSprite);
         EngineLoop.Step(0.2f);
         Assert.Same(Frames[0], image.overrideSprite);
+        anim.autoDestroy = false;
+        anim.StopAndSetFrame(1);
+        Assert.False(anim.IsPlaying());
+        Assert.Same(Frames[1], image.overrideSprite);
+        anim.autoDestroy = true;
 
         anim.Play("idle", false);
         EngineLoop.Step(0.2f);
         Assert.True(anim.IsPlaying());
         EngineLoop.Step(0.1f);
         Assert.False(anim.IsPlaying());
-        Assert.Same(Frames[0], image.overrideSprite);
+        Assert.Same(Frames[2], image.overrideSprite);
         Assert.True(go == null);
     }
 
@@ -113,7 +118,8 @@ public class WidgetTests
         public float GetItemHeight() => 90;
         public int GetItemLayoutCount() => 1;
         public float GetItemGap() => 10;
-        public int GetAllDataCount() => 20;
+        public int Count = 20;
+        public int GetAllDataCount() => Count;
 
         public List<Transform> CreateUIItems(int itemCount)
         {
@@ -166,6 +172,12 @@ public class WidgetTests
         EngineLoop.Step(0.1f);
         Assert.Equal(6, rows.Content.childCount);
         Assert.Equal("5:5", rows.Shown[rows.Shown.Count - 1]);
+
+        rows.Count = 0;
+        scroll.ReloadItems();
+        moved.Invoke(new Vector2(0, 0.5f));
+        EngineLoop.Step(0.1f);
+        Assert.Equal(0, rows.Content.childCount);
     }
 
     [Fact]
@@ -235,15 +247,16 @@ public class WidgetTests
         Assert.True((copy.position - body.transform.position).magnitude < 1e-4f);
         Assert.Equal(30f, copy.eulerAngles.z, 3);
         Assert.Equal(3f, copy.localScale.x);
-        EngineLoop.Step(0.6f);
-        Assert.Equal(1, trail.transform.childCount);
-        Assert.Equal(0f, copy.GetComponent<SpriteRenderer>().color.a, 3);
-        Assert.Equal(0.5f, copy.localScale.x, 3);
+        EngineLoop.Step(0.49f);
+        Assert.Equal(0f, copy.GetComponent<SpriteRenderer>().color.a, 2);
+        Assert.Equal(0.5f, copy.localScale.x, 2);
+        EngineLoop.Step(0.1f);
+        Assert.Equal(0, trail.transform.childCount);
 
         // 0.02 carried over plus 0.08 makes one more copy; destroying the trail stops its fade.
         body.transform.position = new Vector3(1.2f, 1, 5);
         EngineLoop.Step(0.01f);
-        Transform second = trail.transform.GetChild(1);
+        Transform second = trail.transform.GetChild(0);
         second.SetParent(null);
         Object.Destroy(trail.gameObject);
         EngineLoop.Step(0.01f);

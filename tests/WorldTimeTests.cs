@@ -21,10 +21,10 @@ public class WorldTimeTests : IDisposable
         Config.NTP_CHECK_ENBALE = mWasOn;
     }
 
-    WorldTimeManager Query(bool ntp)
+    WorldTimeManager Query(bool ntp, string server = "127.0.0.1")
     {
         TestEnv.Fresh();
-        Servers.SetValue(null, new List<string> { "127.0.0.1" });
+        Servers.SetValue(null, new List<string> { server });
         Config.NTP_CHECK_ENBALE = ntp;
         var manager = new GameObject("WorldTime").AddComponent<WorldTimeManager>();
         manager.StartCoroutine(manager.GetWorldTime(t => mResult = t));
@@ -53,10 +53,13 @@ public class WorldTimeTests : IDisposable
         Assert.True(manager.IsWorldTimeSafe());
     }
 
-    [Fact]
-    public void NtpAnswerSetsTheWorldTimeOffset()
+    // The server's address may be IPv6, as the name lookup gives on IPv6-preferring networks.
+    [Theory]
+    [InlineData("127.0.0.1")]
+    [InlineData("::1")]
+    public void NtpAnswerSetsTheWorldTimeOffset(string server)
     {
-        using (var responder = new UdpClient(new IPEndPoint(IPAddress.Loopback, 123)))
+        using (var responder = new UdpClient(new IPEndPoint(IPAddress.Parse(server), 123)))
         {
             responder.Client.ReceiveTimeout = 5000;
             var thread = new Thread(() =>
@@ -82,7 +85,7 @@ public class WorldTimeTests : IDisposable
             });
             thread.IsBackground = true;
             thread.Start();
-            WorldTimeManager manager = Query(true);
+            WorldTimeManager manager = Query(true, server);
             Run(1 / 60f, 300);
             thread.Join(6000);
 

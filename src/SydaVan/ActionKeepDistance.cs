@@ -122,6 +122,8 @@ namespace SydaVan
         private void UpdateDest()
         {
             var targetUnit = mExecutor.mAIComponent.mTargetUnit;
+            if (targetUnit == null)
+                return;
             var dir = mExecutor.mPosition - targetUnit.mPosition;
             dir.z = 0;
             var direction = dir;

@@ -67,6 +67,8 @@ namespace SydaVan
 			var schedulerList = new Dictionary<long, SchedulerItem>(mSchedulerList);
 			foreach (var item in schedulerList)
 			{
+				if (!mSchedulerList.ContainsKey(item.Key))
+					continue;
 				item.Value.mTime += Time.deltaTime;
 				if (item.Value.mTime >= item.Value.mIntervalTime)
 				{

@@ -2,8 +2,8 @@
  * Leaves a trail of fading copies behind the creating unit as it moves. Every frame, Update adds
  * the unit's movement in the XY plane to a running distance. Once that distance reaches
  * mOffsetInterval, it clones mCopyNode at the unit's position and rotation. Each clone fades its
- * sprite to transparent and shrinks over half a second. The clones stay under this object, and
- * their tweens are kept so that OnDestroy can kill them.
+ * sprite to transparent and shrinks over half a second, and is then destroyed. The clones stay
+ * under this object, and their running tweens are kept so that OnDestroy can kill them.
  */
 using System.Collections.Generic;
 using DG.Tweening;
@@ -85,6 +85,12 @@ namespace SydaVan
             var scaleTween = copyEffectObj.transform.DOScale(0.5f, 0.5f);
             mTweenList.Add(colorTween);
             mTweenList.Add(scaleTween);
+            scaleTween.OnComplete(() =>
+            {
+                mTweenList.Remove(colorTween);
+                mTweenList.Remove(scaleTween);
+                Destroy(copyEffectObj);
+            });
         }
     }
 }

@@ -91,8 +91,8 @@ namespace SydaVan
 
 
 
-            // Master.Entities groups every created instance by its exact runtime type, creating
-            // each list on first use.
+            // Master.Entities groups every live instance by its exact runtime type, creating
+            // each list on first use; Dispose takes the instance out again.
             if (Master.Entities.ContainsKey(entityType) == false)
             {
                 Master.Entities.Add(entityType, new List<Entity>());
@@ -308,6 +308,11 @@ namespace SydaVan
             // Detaching points this entity's Parent at Master, firing OnSetParent one last time.
             Parent?.RemoveChild(this);
 
+            if (Master != null && Master.Entities.TryGetValue(GetType(), out var entities))
+            {
+                entities.Remove(this);
+            }
+
             // Each component gets OnDestroy and then Dispose, in dictionary enumeration order.
             foreach (var componentKvp in this.Components.Values)
             {
@@ -484,7 +489,7 @@ namespace SydaVan
 
         /// <summary>
         /// Unknown ids are ignored. Removing a timer from inside a callback is allowed because
-        /// Update iterates over a copy.
+        /// Update iterates over a copy and skips the removed one.
         /// </summary>
         public void RemoveScheduler(long schedulerId)
         {
@@ -508,11 +513,15 @@ namespace SydaVan
 
             // Iterating a snapshot lets callbacks add or remove timers, or destroy the entity,
             // without breaking the enumeration. Timers added during this pass first advance on the
-            // next call.
+            // next call; timers removed during it, or cleared by the destroy, are skipped.
             var cachedSchedulerList = new Dictionary<long, SchedulerItem>(mSchedulerList);
             
             foreach (var itemKvp in cachedSchedulerList)
             {
+                if (!mSchedulerList.ContainsKey(itemKvp.Key))
+                {
+                    continue;
+                }
                 var item = itemKvp.Value;
 
                 item.mTime += dt;

@@ -56,7 +56,7 @@ namespace SydaVan
                 }
                 mCurActionExecution = null;
 
-                await ExecNextAction();
+                ExecNextAction().Coroutine();
             }
             catch (Exception ex)
             {

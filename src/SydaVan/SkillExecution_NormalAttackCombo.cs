@@ -25,6 +25,7 @@ namespace SydaVan
             if (mActionExecution != null && mActionExecution.IsDisposed)
             {
                 EndExecute();
+                return;
             }
 
             if (mIsCombo && mAttackTime >= mCurComboTime)

@@ -34,6 +34,7 @@ namespace DG.Tweening
         internal Ease mEase = Ease.OutQuad;
         internal bool mKilled;
         internal bool mNested;
+        internal TweenCallback mOnComplete;
 
         // Time of all loops; infinite loops count as one inside a sequence.
         internal abstract float FullDuration { get; }
@@ -259,6 +260,7 @@ namespace DG.Tweening
                 else if (finished)
                 {
                     t.mKilled = true;
+                    t.mOnComplete?.Invoke();
                 }
             }
             sTweens.RemoveAll(t => t.mNested || t.mKilled);
@@ -278,6 +280,13 @@ namespace DG.Tweening
         public static T SetEase<T>(this T t, Ease ease) where T : Tween
         {
             t.mEase = ease;
+            return t;
+        }
+
+        // Called when the tween plays to its end, not when it is killed first.
+        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
+        {
+            t.mOnComplete = action;
             return t;
         }
 

@@ -94,7 +94,7 @@ namespace UnityEngine
 
     public enum SystemLanguage
     {
-        Chinese, English, ChineseTraditional
+        Chinese, English, ChineseTraditional, ChineseSimplified
     }
 
     [AttributeUsage(AttributeTargets.Field)]
