@@ -3,8 +3,9 @@
  * data, then fills the weapon and skill slots, the level and experience section, and the summed
  * attributes. Weapon and skill-level messages redraw the weapon section, which reads the worn
  * weapon from UserModel on each call. The attribute totals and the skill buttons use mWeaponData,
- * cached in Start and again on each weapon message, which also redraws the totals. Upgrading checks experience, gold and diamonds, deducts gold and diamonds,
- * raises the level, reloads the row and redraws the level and attribute sections.
+ * cached in Start and again on each weapon message, which also redraws the totals. Upgrading
+ * checks experience, gold and diamonds, deducts gold and diamonds, raises the level, reloads the
+ * row and redraws the level and attribute sections.
  */
 using System;
 using System.Collections.Generic;
