@@ -119,20 +119,13 @@ public class AITests
         // Begun with no foe to keep from, it ends quietly.
         UnitEntity lone = Unit(GroupType.EnemyTeam, -9, true, new UnitAIDataConfig());
         ActionExecutionEntity alone = keep.CreateExecution(new ExecData { mBehaviorExcutorUnit = lone });
-        var stderr = System.Console.Error;
-        var log = new System.IO.StringWriter();
-        System.Console.SetError(log);
-        try
+        string log = TestEnv.Logged(() =>
         {
             alone.BeginExecute().Coroutine();
             Steps(0.1f);
-        }
-        finally
-        {
-            System.Console.SetError(stderr);
-        }
+        });
         Assert.True(alone.IsDisposed);
-        Assert.DoesNotContain("Error", log.ToString());
+        Assert.DoesNotContain("Error", log);
         Entity.Destroy(lone);
         UnitEntity ai = Unit(GroupType.EnemyTeam, 0, true, new UnitAIDataConfig { mActionList = { keep } });
         ai.mBuffStatusCounts[StatusType.MoveForbid] = 1;

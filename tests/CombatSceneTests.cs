@@ -246,22 +246,15 @@ public class CombatSceneTests
         });
         battle.mIsAIEnable = false;
         battle.mPlayerUnit.mPosition = battle.mEnemyTeamList[0].mPosition - new Vector3(1.2f, 0, 0);
-        var log = new System.IO.StringWriter();
-        System.IO.TextWriter stderr = System.Console.Error;
-        System.Console.SetError(log);
-        try
+        string log = TestEnv.Logged(() =>
         {
             for (int i = 0; i < 3; i++)
             {
                 Up(Down(0), 9);
             }
             Steps(30);
-        }
-        finally
-        {
-            System.Console.SetError(stderr);
-        }
-        var released = System.Text.RegularExpressions.Regex.Matches(log.ToString(), "创建技能执行器:(\\S+)")
+        });
+        var released = System.Text.RegularExpressions.Regex.Matches(log, "创建技能执行器:(\\S+)")
             .Cast<System.Text.RegularExpressions.Match>().Select(m => m.Groups[1].Value);
         Assert.Equal(new[] { "大刀劈", "大刀劈·一", "大刀劈·二", "大刀劈·三" }, released);
 

@@ -44,6 +44,23 @@ public static class TestEnv
         }
         UserModel.IsModelInited = false;
     }
+
+    /// <summary>What run writes to the log (stderr, where Debug writes).</summary>
+    public static string Logged(Action run)
+    {
+        var log = new StringWriter();
+        TextWriter stderr = Console.Error;
+        Console.SetError(log);
+        try
+        {
+            run();
+        }
+        finally
+        {
+            Console.SetError(stderr);
+        }
+        return log.ToString();
+    }
 }
 
 /// <summary>Records the messages it is sent.</summary>
