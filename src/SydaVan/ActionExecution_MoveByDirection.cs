@@ -21,8 +21,8 @@ namespace SydaVan
         public void UpdateDirection(Vector3 direction)
         {
             mMoveDirection = direction;
-            var mRotation = MathHelper.GetRotationByDirection(mMoveDirection);
-            mExecutor.mUnitViewComponent.SetRotation(mRotation);
+            var rotation = MathHelper.GetRotationByDirection(mMoveDirection);
+            mExecutor.mUnitViewComponent.SetRotation(rotation);
         }
 
         protected override void FixedUpdate(float dt)

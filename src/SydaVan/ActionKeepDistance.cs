@@ -50,7 +50,7 @@ namespace SydaVan
             var targetUnit = mExecutor.mAIComponent.mTargetUnit;
             if (mExecutor.mMotionComponent.IsEnableNav)
             {
-                var mAction = new Action_MoveToPositionNav(mActionData.mReason)
+                var action = new Action_MoveToPositionNav(mActionData.mReason)
                 {
                     mTargetPosition = new PositionFinder(mActionData.mReason)
                     {
@@ -62,12 +62,12 @@ namespace SydaVan
                     mCustomMoveSpeed = mExecutor.mAttributeComponent[AttributeType.MoveSpeed],
                     mUpdateRotation = false
                 };
-                mAction.mExcutorUnit.mSpecifyUnit = mExecutor;
-                mExecutionNav = mAction.CreateExecution(mExecData) as ActionExecution_MoveToPositionNav;
+                action.mExcutorUnit.mSpecifyUnit = mExecutor;
+                mExecutionNav = action.CreateExecution(mExecData) as ActionExecution_MoveToPositionNav;
             }
             else
             {
-                var mAction = new Action_MoveToPosition(mActionData.mReason)
+                var action = new Action_MoveToPosition(mActionData.mReason)
                 {
                     mTargetPosition = new PositionFinder(mActionData.mReason)
                     {
@@ -79,8 +79,8 @@ namespace SydaVan
                     mCustomMoveSpeed = mExecutor.mAttributeComponent[AttributeType.MoveSpeed],
                     mUpdateRotation = false
                 };
-                mAction.mExcutorUnit.mSpecifyUnit = mExecutor;
-                mExecution = mAction.CreateExecution(mExecData) as ActionExecution_MoveToPosition;
+                action.mExcutorUnit.mSpecifyUnit = mExecutor;
+                mExecution = action.CreateExecution(mExecData) as ActionExecution_MoveToPosition;
             }
 
             ExecExecution().Coroutine();
@@ -171,8 +171,8 @@ namespace SydaVan
             var targetUnit = mExecutor.mAIComponent.mTargetUnit;
             if (targetUnit == null)
                 return;
-            var mRotation = MathHelper.GetRotationByDirection(mExecutor.mPosition - targetUnit.mPosition) + 180;
-            mExecutor.mUnitViewComponent.SetRotation(mRotation);
+            var rotation = MathHelper.GetRotationByDirection(mExecutor.mPosition - targetUnit.mPosition) + 180;
+            mExecutor.mUnitViewComponent.SetRotation(rotation);
         }
 
         public override void OnDestroy()

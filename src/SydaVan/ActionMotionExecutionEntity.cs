@@ -12,9 +12,7 @@ namespace SydaVan
         public override async ETTask<bool> BeginExecute()
         {
             BattleContext.Instance.OnFixedUpdate += FixedUpdate;
-            var res = await base.BeginExecute();
-
-            return res;
+            return await base.BeginExecute();
         }
 
         public virtual void OnMoveForceStop()

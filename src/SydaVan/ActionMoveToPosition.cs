@@ -27,7 +27,7 @@ namespace SydaVan
     public class ActionExecution_MoveToPosition : ActionMotionExecutionEntity
     {
         private Vector3 mDestination;
-        private float mLastDest = float.MaxValue;
+        private float mLastDistance = float.MaxValue;
         private float mMoveSpeed;
         private bool mIsImmuneDamaged;
         private EffectEntity mEffectEntity;
@@ -49,7 +49,7 @@ namespace SydaVan
                 mExecutor.mBuffStatusCounts[StatusType.ImmuneDamage]++;
                 mIsImmuneDamaged = true;
             }
-            mLastDest = float.MaxValue;
+            mLastDistance = float.MaxValue;
             mDestination = mExecData.GetPosition(mExecutor, mActionData.mTargetPosition);
             if (mActionData.mMaxLength > 0)
             {
@@ -62,9 +62,9 @@ namespace SydaVan
             mExecutor.mMotionComponent.SetNavEnable(false);
             if (mActionData.mEffect.Enable)
             {
-                var mEffectConfig = mActionData.mEffect;
-                mEffectEntity = Entity.CreateWithParent<EffectEntity>(mEffectConfig.IsAttachUnit ? (Entity)mExecutor : Entity.Master, mEffectConfig);
-                mEffectEntity.InitEffect(mEffectConfig, mExecutor, mExecutor, mExecutor.mPosition);
+                var effectConfig = mActionData.mEffect;
+                mEffectEntity = Entity.CreateWithParent<EffectEntity>(effectConfig.IsAttachUnit ? (Entity)mExecutor : Entity.Master, effectConfig);
+                mEffectEntity.InitEffect(effectConfig, mExecutor, mExecutor, mExecutor.mPosition);
             }
         }
 
@@ -79,15 +79,15 @@ namespace SydaVan
             dxy.z = 0;
             if (mActionData.mUpdateRotation)
             {
-                var mRotation = MathHelper.GetRotationByDirection(dxy);
-                mExecutor.mUnitViewComponent.SetRotation(mRotation);
+                var rotation = MathHelper.GetRotationByDirection(dxy);
+                mExecutor.mUnitViewComponent.SetRotation(rotation);
             }
-            if (dxy.magnitude == mLastDest)
+            if (dxy.magnitude == mLastDistance)
             {
                 EndExecute();
                 return;
             }
-            mLastDest = dxy.magnitude;
+            mLastDistance = dxy.magnitude;
             if (dxy.magnitude <= mMoveSpeed * dt)
             {
                 mExecutor.mUnitViewComponent.SetRigidbodyPosition(mDestination);

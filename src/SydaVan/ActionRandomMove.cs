@@ -61,7 +61,7 @@ namespace SydaVan
                 y = RandomHelper.RandomRange(mActionData.mRandomMinPos.y, mActionData.mRandomMaxPos.y),
             };
 
-            var mAction = new Action_MoveToPositionNav(mActionData.mReason)
+            var action = new Action_MoveToPositionNav(mActionData.mReason)
             {
                 mTargetPosition = new PositionFinder(mActionData.mReason)
                 {
@@ -74,8 +74,8 @@ namespace SydaVan
                 mUpdateRotation = true,
                 mIsImmuneDamage = false
             };
-            mAction.mExcutorUnit.mSpecifyUnit = mExecutor;
-            mActionExecution = mAction.CreateExecution(mExecData) as ActionExecution_MoveToPositionNav;
+            action.mExcutorUnit.mSpecifyUnit = mExecutor;
+            mActionExecution = action.CreateExecution(mExecData) as ActionExecution_MoveToPositionNav;
             await mActionExecution.BeginExecute();
             mActionExecution = null;
             EndExecute();

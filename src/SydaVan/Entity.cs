@@ -314,10 +314,10 @@ namespace SydaVan
             }
 
             // Each component gets OnDestroy and then Dispose, in dictionary enumeration order.
-            foreach (var componentKvp in this.Components.Values)
+            foreach (var component in this.Components.Values)
             {
-                componentKvp.OnDestroy();
-                componentKvp.Dispose();
+                component.OnDestroy();
+                component.Dispose();
             }
 
             Components.Clear();
@@ -484,7 +484,7 @@ namespace SydaVan
         public async ETTask<bool> WaitAsync(long time)
         {
             // Milliseconds become seconds, so 1500 turns into 1.5f.
-            return await WaitAsync((float) (time / 1000.0f));
+            return await WaitAsync(time / 1000.0f);
         }
 
         /// <summary>

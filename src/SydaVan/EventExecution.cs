@@ -126,10 +126,10 @@ namespace SydaVan
                 ActionBase action = list[i];
                 if (action.ActionType == ActionType.Tag)
                 {
-                    ActionTag a = (ActionTag)action;
-                    if (a.Tag == tagId)
+                    ActionTag tagAction = (ActionTag)action;
+                    if (tagAction.Tag == tagId)
                     {
-                        return a;
+                        return tagAction;
                     }
                 }
             }

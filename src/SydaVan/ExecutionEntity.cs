@@ -37,7 +37,7 @@ namespace SydaVan
         {
             if (IsDisposed)
             {
-                Debug.LogWarning($"重复销毁执行器");
+                Debug.LogWarning("重复销毁执行器");
                 return;
             }
             

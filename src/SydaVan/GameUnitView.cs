@@ -71,18 +71,18 @@ namespace SydaVan
 			if (mAnimationConfig.mBodySprite == null) {
 				return;
 			}
-			if (mSchedulerTime >= 0) {
-				RemoveScheduler(mSchedulerTime);
+			if (mSchedulerId >= 0) {
+				RemoveScheduler(mSchedulerId);
 			}
 			mAnimationConfig.mBodySprite.color = new Color(1.0f, 0.5f, 0.5f);
-			mSchedulerTime = StartSchedulerOnce(() => {
+			mSchedulerId = StartSchedulerOnce(() => {
 				mAnimationConfig.mBodySprite.color = Color.white;
-				mSchedulerTime = -1;
+				mSchedulerId = -1;
 			},0.3f);
 		}
 		
 		
-		private long mSchedulerTime = -1;
+		private long mSchedulerId = -1;
 
 
 		private void AddHpWeight() {

@@ -73,13 +73,13 @@ namespace SydaVan
             mCompletionTask = null;
         }
 
-        protected void ExecActionUnitDamage(UnitEntity targetUnit, DamageType mDamageType, NumberValue mDamageValue, bool isCanCrit)
+        protected void ExecActionUnitDamage(UnitEntity targetUnit, DamageType damageType, NumberValue damageValue, bool isCanCrit)
         {
             var damageAction = new ActionUnitDamage(ActionExcutionReason.SkillRelease)
             {
-                mDamageType = mDamageType,
+                mDamageType = damageType,
                 CanCrit = isCanCrit,
-                mDamageValue = mDamageValue,
+                mDamageValue = damageValue,
                 mTargetUnit = { mSpecifyUnit = targetUnit }
             };
             ExecData execData = new ExecData

@@ -36,8 +36,8 @@ namespace SydaVan
             Vector3 dir = mInputPoint - mExecutor.mPosition;
             if (dir != Vector3.zero)
             {
-                float r = MathHelper.GetRotationByDirection(dir);
-                mExecutor.mUnitViewComponent.SetRotation(r);
+                float rotation = MathHelper.GetRotationByDirection(dir);
+                mExecutor.mUnitViewComponent.SetRotation(rotation);
             }
 
             //播放技能音效 
@@ -67,7 +67,7 @@ namespace SydaVan
                 mSkillAttackedUnit = mInputTarget,
                 mInputPoint = mInputPoint
             };
-            mMoveActionExecution = (mSkillConfig.mMoveAction.CreateExecution(execData)) as ActionExecution_MoveToPosition;
+            mMoveActionExecution = mSkillConfig.mMoveAction.CreateExecution(execData);
             await mMoveActionExecution.BeginExecute();
             mMoveActionExecution = null;
             await WaitAsync(mExecutor.mUnitViewComponent.GetAnimKeyPointLeftTime(mSkillAbility.mSkillData.mAnimationType));

@@ -39,8 +39,8 @@ namespace SydaVan
             Vector3 dir = mInputPoint - mExecutor.mPosition;
             if (dir != Vector3.zero)
             {
-                float r = MathHelper.GetRotationByDirection(dir);
-                mExecutor.mUnitViewComponent.SetRotation(r);
+                float rotation = MathHelper.GetRotationByDirection(dir);
+                mExecutor.mUnitViewComponent.SetRotation(rotation);
             }
             mExecutor.GetComponent<UnitViewComponent>().PlayAnimation(mSkillAbility.mSkillData.mAnimationType, 1);
             //播放技能音效

@@ -41,8 +41,7 @@ namespace SydaVan
 
         private void ReleaseSkill()
         {
-            var executor = mExecutor;
-            CreateActionExecutionReleaseSkill(mSkillConfig.mSkillData, executor).BeginExecute().Coroutine();
+            CreateActionExecutionReleaseSkill(mSkillConfig.mSkillData, mExecutor).BeginExecute().Coroutine();
         }
     }
 }

@@ -19,10 +19,10 @@ namespace SydaVan
         }
         public async ETTask AsyncExecuting()
         {
-            Vector3 distance = mInputTarget.mPosition - mExecutor.mPosition;
-            if (distance != Vector3.zero)
+            Vector3 dir = mInputTarget.mPosition - mExecutor.mPosition;
+            if (dir != Vector3.zero)
             {
-                var rotation = MathHelper.GetRotationByDirection(distance);
+                var rotation = MathHelper.GetRotationByDirection(dir);
                 mExecutor.mUnitViewComponent.SetRotation(rotation);
             }
             mExecutor.mUnitViewComponent.PlayAnimation(AnimationType.Attack);
@@ -36,7 +36,7 @@ namespace SydaVan
 
             if (mSkillConfig.mIsBullet)
             {
-                CreateBullet(mSkillConfig.mBulletConfig, mInputTarget, mInputPoint, HitUnit); ;
+                CreateBullet(mSkillConfig.mBulletConfig, mInputTarget, mInputPoint, HitUnit);
                 await WaitAsync(mExecutor.mUnitViewComponent.GetAnimKeyPointLeftTime(AnimationType.Attack));
                 EndExecute();
             }

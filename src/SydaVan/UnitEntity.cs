@@ -298,10 +298,10 @@ namespace SydaVan
 					SkillAbilityEntity skill = this.AttachSkillAbility(item);
 					skill.ActivateAbility();
 
-					Serialization.SerializableDictionary<string, int> lvlList = UserModel.Instance.mWeapons[weaponData.Id];
-					if (lvlList != null)
+					Serialization.SerializableDictionary<string, int> skillLevels = UserModel.Instance.mWeapons[weaponData.Id];
+					if (skillLevels != null)
 					{
-						skill.mLevel = lvlList[item.Id];
+						skill.mLevel = skillLevels[item.Id];
 					}
 				}
 			}

@@ -56,7 +56,7 @@ namespace SydaVan
 
 			if (mIsSelf) {
 				BattleContext.Instance.mPlayerUnit = mUnitEntity;
-				gameObject.tag = "Player";
+				gameObject.tag = Constant.TAG_PLAYER;
 				circleCollider2D.isTrigger = false;
 				gameObject.layer = 15;
 			}
@@ -145,11 +145,11 @@ namespace SydaVan
 			if (weaponNode == null) {
 				return;
 			}
-			var model1 = weaponNode.transform.GetChild(0);
-			Destroy(model1.gameObject);
+			var oldModel = weaponNode.transform.GetChild(0);
+			Destroy(oldModel.gameObject);
 
 			var node = Instantiate(weaponData.WeaponModel);
-			node.name = model1.name;
+			node.name = oldModel.name;
 			node.transform.SetParent(weaponNode.transform);
 			node.transform.localPosition = Vector3.zero;
 			node.transform.localScale = Vector3.one;
@@ -160,8 +160,8 @@ namespace SydaVan
 		{
 			AttributeComponent attributeComponent = mUnitEntity.mAttributeComponent;
 			if (mIsSelf) {
-				var _playerInfoObj = StaticDataInterface.UserPlayer.GetPlayerDataByLevel(UserModel.Instance.mCurLevel);
-				if (_playerInfoObj == null) {
+				var playerData = StaticDataInterface.UserPlayer.GetPlayerDataByLevel(UserModel.Instance.mCurLevel);
+				if (playerData == null) {
 					attributeComponent[AttributeType.MaxHPBase] += 100;
 					attributeComponent[AttributeType.AttackPowerBase] += 10;
 					attributeComponent[AttributeType.AttackSpeedBase] += 100;
@@ -169,12 +169,12 @@ namespace SydaVan
 					attributeComponent[AttributeType.CritProbabilityBase] += 10;
 					attributeComponent[AttributeType.CritMultiplierBase] += 50;
 				} else {
-					attributeComponent[AttributeType.MaxHPBase] += _playerInfoObj.Hp;
-					attributeComponent[AttributeType.AttackPowerBase] += _playerInfoObj.Attack;
-					attributeComponent[AttributeType.AttackSpeedBase] += _playerInfoObj.AttackSpeed;
-					attributeComponent[AttributeType.MoveSpeedBase] += _playerInfoObj.MoveSpeed;
-					attributeComponent[AttributeType.CritProbabilityBase] += _playerInfoObj.CritRate;
-					attributeComponent[AttributeType.CritMultiplierBase] += _playerInfoObj.CritDamage;
+					attributeComponent[AttributeType.MaxHPBase] += playerData.Hp;
+					attributeComponent[AttributeType.AttackPowerBase] += playerData.Attack;
+					attributeComponent[AttributeType.AttackSpeedBase] += playerData.AttackSpeed;
+					attributeComponent[AttributeType.MoveSpeedBase] += playerData.MoveSpeed;
+					attributeComponent[AttributeType.CritProbabilityBase] += playerData.CritRate;
+					attributeComponent[AttributeType.CritMultiplierBase] += playerData.CritDamage;
 				}
 				// 换装备
 				var weaponData = StaticDataInterface.WeaponInfo.GetData(UserModel.Instance.mCurWearWeaponID);

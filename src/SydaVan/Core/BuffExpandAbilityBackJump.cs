@@ -33,10 +33,10 @@ namespace SydaVan.Core {
 			EventTriggerType type = (EventTriggerType)Enum.Parse(typeof(EventTriggerType), eventType);
 			switch (type) {
 				case EventTriggerType.PreReceiveDamage:
-					TriggerDataReceiveDamage triggerData1 = (TriggerDataReceiveDamage)triggerData;
-					Slide(triggerData1.mAttackUnit).Coroutine();
+					TriggerDataReceiveDamage damageData = (TriggerDataReceiveDamage)triggerData;
+					Slide(damageData.mAttackUnit).Coroutine();
 					if (mBuffConfig.mIngoreDamage) {
-						triggerData1.mDamage = 0;
+						damageData.mDamage = 0;
 					}
 					break;
 			}
