@@ -70,7 +70,7 @@ public class DialogManager : MonoBehaviour
         // The script type is the file name without folders or extension, e.g.
         // "UI/ShopDialog.prefab" gives "ShopDialog". The prefab must therefore carry a BaseDialog
         // subclass of exactly that name.
-        string tmpStr = resArr[resArr.Length - 1].Split('.')[0];
+        string scriptName = resArr[resArr.Length - 1].Split('.')[0];
         string key = customKey ?? dialogRes;
         // An open dialog is not created twice: it is brought to the front with SetAsLastSibling
         // and given the new parameters.
@@ -107,8 +107,8 @@ public class DialogManager : MonoBehaviour
             return;
         }
         // Instantiate clones the cached prefab, which stays unchanged for the next CreateDialog.
-        prefab = GameObject.Instantiate(prefab); ;
-        BaseDialog component = (BaseDialog)(prefab.GetComponent(tmpStr));
+        GameObject dialogObject = GameObject.Instantiate(prefab);
+        BaseDialog component = (BaseDialog)(dialogObject.GetComponent(scriptName));
         if (!component)
         {
             Debug.LogError("not find dialog script:" + dialogRes);
@@ -139,34 +139,34 @@ public class DialogManager : MonoBehaviour
         {
             return true;
         }
-        string tmpStr = null;
+        string key = null;
         // Reverse lookup by value, because a dialog does not know its key; a dialog that is not
         // found is still destroyed.
         foreach (KeyValuePair<string, BaseDialog> keyv in m_dlgCreated)
         {
             if (keyv.Value == baseDialog)
             {
-                tmpStr = keyv.Key;
+                key = keyv.Key;
                 break;
             }
         }
-        if (tmpStr == null)
+        if (key == null)
         {
             Debug.LogWarning("destroy dialog not find");
         }
         baseDialog.SetDestroy(true);
         GameObject.Destroy(baseDialog.gameObject);
-        if (tmpStr != null)
+        if (key != null)
         {
-            m_dlgCreated.Remove(tmpStr);
+            m_dlgCreated.Remove(key);
         }
 
-        if (isClearPrefabs && tmpStr != null)
+        if (isClearPrefabs && key != null)
         {
-            loadedFabs.Remove(tmpStr);
+            loadedFabs.Remove(key);
         }
    
-        Debug.Log("destroy dialog:" + tmpStr);
+        Debug.Log("destroy dialog:" + key);
         return true;
     }
 

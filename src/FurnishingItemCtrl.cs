@@ -44,13 +44,13 @@ public class FurnishingItemCtrl : MonoBehaviour
     void ShowInfo(string furnishId, int level)
     {
         mFurnishID = furnishId;
-        var temp = StaticDataInterface.Furnitures.GetFurnitureDatasByIDAndLevel(furnishId, level);
-        UnityHelper.UpdateSprite(Constant.res_furnish_path + temp.NameRes, mNameImage);
+        var data = StaticDataInterface.Furnitures.GetFurnitureDatasByIDAndLevel(furnishId, level);
+        UnityHelper.UpdateSprite(Constant.res_furnish_path + data.NameRes, mNameImage);
         mNameImage.SetNativeSize();
-        UnityHelper.UpdateSprite(Constant.res_furnish_path + temp.Icon, mIcon);
+        UnityHelper.UpdateSprite(Constant.res_furnish_path + data.Icon, mIcon);
         mIcon.SetNativeSize();
-        mAddValue.text = temp.AddGold + "/s";
-        mCostGold.text = temp.CostGold.ToString();
+        mAddValue.text = data.AddGold + "/s";
+        mCostGold.text = data.CostGold.ToString();
         mLevel.text = "Lv. " + level;
     }
 

@@ -145,16 +145,16 @@ public class GameOverDialog : BaseDialog
     {
         mWinAdventureRoot.SetActive(true);
         var adventureId = GameModel.Instance.mTaskID;
-        var adverntureIndex = GameModel.Instance.mTaskIndex;
+        var difficultLevel = GameModel.Instance.mTaskIndex;
 
-        UserModel.Instance.UpdateAdvantureTimes(adventureId, adverntureIndex);
+        UserModel.Instance.UpdateAdvantureTimes(adventureId, difficultLevel);
 
-        GetAdventureReward(adventureId, adverntureIndex);
+        GetAdventureReward(adventureId, difficultLevel);
 
-        Static_Adventure_t stage = StaticDataInterface.Adventure.GetAdventureData(adventureId, adverntureIndex);
+        Static_Adventure_t stage = StaticDataInterface.Adventure.GetAdventureData(adventureId, difficultLevel);
         mAdventureName.text = stage.Name;
-        mAdventureReward0.sprite = mAdventureSprites[adverntureIndex - 1];
-        mAdventureReward2.sprite = mAdventureSprites[adverntureIndex - 1];
+        mAdventureReward0.sprite = mAdventureSprites[difficultLevel - 1];
+        mAdventureReward2.sprite = mAdventureSprites[difficultLevel - 1];
         mAdventureRewardGold.text = stage.RewardGold.ToString();
         mAdventureRewardBook.text = stage.RewardSkillBookCount.ToString();
 
@@ -207,9 +207,9 @@ public class GameOverDialog : BaseDialog
 
     }
 
-    void GetAdventureReward(string adventureId, int index)
+    void GetAdventureReward(string adventureId, int difficultLevel)
     {
-        Static_Adventure_t stage = StaticDataInterface.Adventure.GetAdventureData(adventureId, index);
+        Static_Adventure_t stage = StaticDataInterface.Adventure.GetAdventureData(adventureId, difficultLevel);
         UserModel.Instance.UpdatePlayerExp(stage.RewardExp);
         UserModel.Instance.mGold += stage.RewardGold;
         UserModel.Instance.mDiamond += stage.RewardDiamond;

@@ -298,17 +298,17 @@ public class GameUiController : MonoBehaviour, IMessageHandler
         var index = 0;
         foreach (var kv in skillIDList)
         {
-            var jsonSkill = StaticDataInterface.SkillInfo.GetData(kv.Key);
-            mSkillNames[index].text = jsonSkill.Name;
-            mSkillIcons[index].sprite = jsonSkill.SkillIcon;
+            var skillData = StaticDataInterface.SkillInfo.GetData(kv.Key);
+            mSkillNames[index].text = skillData.Name;
+            mSkillIcons[index].sprite = skillData.SkillIcon;
             mSkillIcons[index].SetNativeSize();
             index++;
         }
 
-        var jsonWeapon = StaticDataInterface.WeaponInfo.GetData(curweaponID);
-        mWeaponName.text = jsonWeapon.Name;
+        var weaponData = StaticDataInterface.WeaponInfo.GetData(curweaponID);
+        mWeaponName.text = weaponData.Name;
         // The weapon ID "TaiDao" selects sprite aem_1, and every other weapon uses aem_3.
-        if (jsonWeapon.Id == "TaiDao")
+        if (weaponData.Id == "TaiDao")
         {
             UnityHelper.UpdateSprite(Constant.res_weapon_path + "aem_1", mWeapinIcon);
         }
@@ -330,18 +330,18 @@ public class GameUiController : MonoBehaviour, IMessageHandler
         var skillLibrary = StaticDataInterface.SkillLibrary.GetSkillDatasByID(UserModel.Instance.mSkillLibraryLevel);
         // Points added per tick equal AddSkillPoint times the book count. For example, 2 × 3 gives
         // 6.
-        var skillLibraryTotalTime = skillLibrary.AddSkillPoint * UserModel.Instance.mSkillBookCount;
+        var addSkillPoint = skillLibrary.AddSkillPoint * UserModel.Instance.mSkillBookCount;
         // The total is capped at MaxSkillPoint. For example, 95 plus 6 with a max of 100 becomes
         // 100. Once the total reaches the max, it is left unchanged.
         if (UserModel.Instance.mGrandTotalSkillPoint < skillLibrary.MaxSkillPoint)
         {
-            if (UserModel.Instance.mGrandTotalSkillPoint + skillLibraryTotalTime > skillLibrary.MaxSkillPoint)
+            if (UserModel.Instance.mGrandTotalSkillPoint + addSkillPoint > skillLibrary.MaxSkillPoint)
             {
                 UserModel.Instance.mGrandTotalSkillPoint = skillLibrary.MaxSkillPoint;
             }
             else
             {
-                UserModel.Instance.mGrandTotalSkillPoint += skillLibraryTotalTime;
+                UserModel.Instance.mGrandTotalSkillPoint += addSkillPoint;
             }
         }
         // Counts down by one per tick and stops at zero.
@@ -360,10 +360,10 @@ public class GameUiController : MonoBehaviour, IMessageHandler
             mTaskName.text = "当前无任务";
             return;
         }
-        var createTaskData = StaticDataInterface.Tasks.GetTaskDatasByID(UserModel.Instance.mCurTaskId);
-        UnityHelper.UpdateSprite(Constant.res_task_path + createTaskData.Icon, mTaskIcon);
+        var curTaskData = StaticDataInterface.Tasks.GetTaskDatasByID(UserModel.Instance.mCurTaskId);
+        UnityHelper.UpdateSprite(Constant.res_task_path + curTaskData.Icon, mTaskIcon);
         mTaskIcon.SetNativeSize();
-        mTaskName.text = createTaskData.Name;
+        mTaskName.text = curTaskData.Name;
         // The stage is shown 1-based, so mCurTaskIndex 0 displays as stage 1.
         TaskChildIndex.text = "阶段 " + (UserModel.Instance.mCurTaskIndex + 1);
     }

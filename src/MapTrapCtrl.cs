@@ -130,16 +130,16 @@ public class MapTrapCtrl : CustomBehaviour, IMessageHandler
         // here.
         if (CheckSwitchIsChange() == false) return;
 
-        var des = mIsDelayTimeTrigger ? mDelayTriggerTime : 0;
+        var delay = mIsDelayTimeTrigger ? mDelayTriggerTime : 0;
         // The delay applies only to player actions. Example: with mDelayTriggerTime 1.5, a player
         // flip toggles after 1.5 s, while a reset flip is scheduled at 0.
-        des = isInitiative ? des : 0;
+        delay = isInitiative ? delay : 0;
         mDelayTriggerActionID = StartSchedulerOnce(() => {
             // The ID must be cleared before TriggerTrap runs, because TriggerTrap refuses to act
             // while it is not -1.
             mDelayTriggerActionID = -1;
             TriggerTrap(isInitiative);
-        }, des);
+        }, delay);
     }
 
     // 周期性地陷阱
@@ -207,10 +207,9 @@ public class MapTrapCtrl : CustomBehaviour, IMessageHandler
     }
 
     /// <summary>
-    /// isMoveCamera receives the switch's isInitiative flag, so it gates both the camera pan and
-    /// the reset.
+    /// isInitiative gates both the camera pan and the reset.
     /// </summary>
-    void TriggerTrap(bool isMoveCamera)
+    void TriggerTrap(bool isInitiative)
     {
         if (mResetActionMoveCameraID != -1 || mResetActionID != -1 || mDelayTriggerActionID != -1)
         {
@@ -223,7 +222,7 @@ public class MapTrapCtrl : CustomBehaviour, IMessageHandler
         // status.
         RemoveAllScheduler();
 
-        if (mIsMoveCamera && isMoveCamera)
+        if (mIsMoveCamera && isInitiative)
         {
             MoveCamera(() =>
             {
@@ -234,7 +233,7 @@ public class MapTrapCtrl : CustomBehaviour, IMessageHandler
                     // the whole camera move.
                     mIsChanging = false;
 
-                    if (mIsReset && isMoveCamera)
+                    if (mIsReset && isInitiative)
                     {
                         mResetActionMoveCameraID = StartSchedulerOnce(() =>
                         {
@@ -248,10 +247,10 @@ public class MapTrapCtrl : CustomBehaviour, IMessageHandler
         }
         else {
             mTrapStatus = mTrapStatus == TrapStatus.Close ? TrapStatus.Open : TrapStatus.Close;
-            var anim = UpdateTrapSprite();
+            var animTime = UpdateTrapSprite();
             mIsChanging = false;
             
-            if (mIsReset && isMoveCamera)
+            if (mIsReset && isInitiative)
             {
                 mResetActionID = StartSchedulerOnce(() =>
                 {
@@ -261,7 +260,7 @@ public class MapTrapCtrl : CustomBehaviour, IMessageHandler
                     // length returned by UpdateTrapSprite. Example: a 2 s reset delay and a 0.5 s
                     // animation give 2.5 s.
                     RemoveAllScheduler();
-                }, mDelayResetTime + anim);
+                }, mDelayResetTime + animTime);
             }
         }
         

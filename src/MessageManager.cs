@@ -31,16 +31,16 @@ public class MessageManager
 
         if (this.handlerLists.ContainsKey(route))
         {
-            ArrayList lists = this.handlerLists[route];
+            ArrayList handlers = this.handlerLists[route];
             // A handler added twice to one route is stored once, so it is called once per message.
-            if (lists.IndexOf(handler) == -1)
-                lists.Add(handler);
+            if (handlers.IndexOf(handler) == -1)
+                handlers.Add(handler);
         }
         else
         {
-            ArrayList msgLists = new ArrayList();
-            msgLists.Add(handler);
-            this.handlerLists.Add(route, msgLists);
+            ArrayList handlers = new ArrayList();
+            handlers.Add(handler);
+            this.handlerLists.Add(route, handlers);
         }
     }
 
@@ -54,9 +54,9 @@ public class MessageManager
 
         if (this.handlerLists.ContainsKey(route))
         {
-            ArrayList lists = this.handlerLists[route];
-            if (lists.IndexOf(handler) != -1)
-                lists.Remove(handler);
+            ArrayList handlers = this.handlerLists[route];
+            if (handlers.IndexOf(handler) != -1)
+                handlers.Remove(handler);
         }
     }
 

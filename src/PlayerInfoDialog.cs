@@ -108,24 +108,24 @@ public class PlayerInfoDialog : BaseDialog, IMessageHandler
     private void InitWeapon()
     {
         var weaponID = UserModel.Instance.mCurWearWeaponID;
-        var weaponJson = StaticDataInterface.WeaponInfo.GetData(weaponID);
-        mWeaponName.text = weaponJson.Name;
-        mWeaponIcon.sprite = weaponJson.WeaponIcon;
+        var weaponData = StaticDataInterface.WeaponInfo.GetData(weaponID);
+        mWeaponName.text = weaponData.Name;
+        mWeaponIcon.sprite = weaponData.WeaponIcon;
         mWeaponIcon.SetNativeSize();
 
         for (var i = 0; i < mSkillNames.Length; i++)
         {
             // Slots beyond the weapon's SkillList count are hidden. A weapon with one skill and
             // two slots hides slot 1. mSkillLevels is only written, never hidden.
-            mSkillIcons[i].gameObject.SetActive(i < weaponJson.SkillList.Count);
-            mSkillNames[i].gameObject.SetActive(i < weaponJson.SkillList.Count);
+            mSkillIcons[i].gameObject.SetActive(i < weaponData.SkillList.Count);
+            mSkillNames[i].gameObject.SetActive(i < weaponData.SkillList.Count);
             if (mSkillIcons[i].gameObject.activeSelf)
             {
-                mSkillIcons[i].sprite = weaponJson.SkillList[i].SkillIcon;
+                mSkillIcons[i].sprite = weaponData.SkillList[i].SkillIcon;
                 mSkillIcons[i].SetNativeSize();
-                mSkillNames[i].text = weaponJson.SkillList[i].Name;
+                mSkillNames[i].text = weaponData.SkillList[i].Name;
                 // The level comes from UserModel per weapon ID and skill ID.
-                var level = UserModel.Instance.GetWeaponSkillLevel(weaponID, weaponJson.SkillList[i].Id);
+                var level = UserModel.Instance.GetWeaponSkillLevel(weaponID, weaponData.SkillList[i].Id);
                 mSkillLevels[i].text = "Lv." + level;
             }
             
@@ -136,16 +136,16 @@ public class PlayerInfoDialog : BaseDialog, IMessageHandler
     private void InitRoleAttributeInfo()
     {
         // UserModel中的属性 + 武器的属性
-        int hp = mPlayerUpGrade_t.Hp + mWeaponData.HP;; 
+        int hp = mPlayerUpGrade_t.Hp + mWeaponData.HP; 
         // Each shown value is the level row's value plus the weapon's. For example, Attack 100
         // plus 25 shows 125.
-        int attack = mPlayerUpGrade_t.Attack + mWeaponData.Attack;; 
-        int attackSpeed = mPlayerUpGrade_t.AttackSpeed + mWeaponData.AttackSpeed;;  
-        int moveSpeed = mPlayerUpGrade_t.MoveSpeed + mWeaponData.MoveSpeed;;  
-        int critRate = mPlayerUpGrade_t.CritRate + mWeaponData.CritRate;;
-        int critDamage = mPlayerUpGrade_t.CritDamage + mWeaponData.CritDamage;;
-        int angger = mPlayerUpGrade_t.MaxAnger + mWeaponData.MaxAnger;;
-        int recoverAnger = mPlayerUpGrade_t.RecoverAnger + mWeaponData.RecoverAnger;;
+        int attack = mPlayerUpGrade_t.Attack + mWeaponData.Attack; 
+        int attackSpeed = mPlayerUpGrade_t.AttackSpeed + mWeaponData.AttackSpeed;  
+        int moveSpeed = mPlayerUpGrade_t.MoveSpeed + mWeaponData.MoveSpeed;  
+        int critRate = mPlayerUpGrade_t.CritRate + mWeaponData.CritRate;
+        int critDamage = mPlayerUpGrade_t.CritDamage + mWeaponData.CritDamage;
+        int angger = mPlayerUpGrade_t.MaxAnger + mWeaponData.MaxAnger;
+        int recoverAnger = mPlayerUpGrade_t.RecoverAnger + mWeaponData.RecoverAnger;
         
         mHpValue.text = hp.ToString();
         mAttackValue.text = attack.ToString();
@@ -205,7 +205,7 @@ public class PlayerInfoDialog : BaseDialog, IMessageHandler
             case "skill1":
             {
                 // The skill dialog receives mWeaponData and its SkillList entry at
-                // index 0, under the keys exactly as spelled.
+                // index 0.
                 var parame = new Dictionary<string, object>
                 {
                     {"WeaponData", mWeaponData},

@@ -62,26 +62,26 @@ public class PlayerPrefsEx
 
     public static void SetObject<T>(string key, T obj)
     {
-        string json = SerializeHelper.BinarySerilizeToString(obj);
+        string serialized = SerializeHelper.BinarySerilizeToString(obj);
         // An empty serialization result writes nothing, so any previously stored value stays in
         // place.
-        if (json == "")
+        if (serialized == "")
         {
             return;
         }
-        PlayerPrefs.SetString(key, json);
+        PlayerPrefs.SetString(key, serialized);
     }
 
     public static T GetObject<T>(string key)
     {
-        string json = PlayerPrefs.GetString(key);
+        string serialized = PlayerPrefs.GetString(key);
         // A missing key reads as the empty string, which gives default(T), e.g. null for a class
         // type.
-        if (string.IsNullOrEmpty(json))
+        if (string.IsNullOrEmpty(serialized))
         {
             return default(T);
         }
-        return SerializeHelper.BinaryDeSerilalizeByString<T>(json);
+        return SerializeHelper.BinaryDeSerilalizeByString<T>(serialized);
     }
 
     /// <summary>
@@ -89,12 +89,12 @@ public class PlayerPrefsEx
     /// </summary>
     public static T GetObject<T>(string key, T defaultValue)
     {
-        string json = PlayerPrefs.GetString(key);
-        if (string.IsNullOrEmpty(json))
+        string serialized = PlayerPrefs.GetString(key);
+        if (string.IsNullOrEmpty(serialized))
         {
             return defaultValue;
         }
-        T obj = SerializeHelper.BinaryDeSerilalizeByString<T>(json);
+        T obj = SerializeHelper.BinaryDeSerilalizeByString<T>(serialized);
         // defaultValue is also used when the stored string deserializes to null.
         if (obj == null)
         {

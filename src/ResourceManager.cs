@@ -27,7 +27,7 @@ public partial class ResourceManager
 
     public Dictionary<string, System.Type> mSpecialLoadCalssType = new Dictionary<string, Type>();
 
-    private static ResourceManager _inanager = null;
+    private static ResourceManager _instance = null;
 
     /// <summary>
     /// 资源管理器初始化
@@ -36,30 +36,29 @@ public partial class ResourceManager
     {
         get
         {
-            if (_inanager == null)
+            if (_instance == null)
             {
-                _inanager = new ResourceManager();
+                _instance = new ResourceManager();
             }
-            return _inanager;
+            return _instance;
         }
     }
 
     /// <summary>
     /// 初始化资源列表
     /// </summary>
-    public void Init(List<string> resourcesFileList, Dictionary<string, Type> specialLoadCalssType)
+    public void Init(List<string> resourcesDirList, Dictionary<string, Type> specialLoadCalssType)
     {
         //资源文件名中提出所有文件路径
-        foreach (string filepath in resourcesFileList)
+        foreach (string dirPath in resourcesDirList)
         {
             // The list file path is cut at its first dot before loading, and its text is split on
             // commas without trimming, so spaces or newlines stay part of the entries.
-            string resourcesFile = System.IO.Path.Combine(filepath, Config.RESOURCES_LIST_FILE_NAME);
+            string resourcesFile = System.IO.Path.Combine(dirPath, Config.RESOURCES_LIST_FILE_NAME);
             TextAsset listFile = LoadResource<TextAsset>(resourcesFile.Split('.')[0]);
             if ((listFile != null) && (!string.IsNullOrEmpty(listFile.text)))
             {
-                List<string> fileList = new List<string>(listFile.text.Split(','));
-                mResourcesList.AddRange(fileList);
+                mResourcesList.AddRange(listFile.text.Split(','));
             }
         }
         if (specialLoadCalssType != null)
@@ -185,11 +184,7 @@ public partial class ResourceManager
         // successful load of that path.
         if (resouceItem != null && resouceItem.m_Obj!=null)
         {
-            UnityEngine.Object obj = resouceItem.m_Obj;
-            if (obj != null)
-            {
-                return obj;
-            }
+            return resouceItem.m_Obj;
         }
 
         try

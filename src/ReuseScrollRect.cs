@@ -81,13 +81,13 @@ public class ReuseScrollRectCtrl : MonoBehaviour {
     }
 
     //监听滚动面板移动
-    void OnScrollRectDrag(Vector2 vector2) {
+    void OnScrollRectDrag(Vector2 normalizedPosition) {
         if (itemStructs.Count == 0) {
             return;
         }
-        isUp = scrollDragY > vector2.y;
-        scrollDragY = vector2.y;
-        float diffY = -Mathf.Clamp01(1f - vector2.y) * (content.sizeDelta.y - viewWindowHeight);
+        isUp = scrollDragY > normalizedPosition.y;
+        scrollDragY = normalizedPosition.y;
+        float diffY = -Mathf.Clamp01(1f - normalizedPosition.y) * (content.sizeDelta.y - viewWindowHeight);
         while (true) {
             if (isUp) {
                 //数据索引最大不能超过 数据长度

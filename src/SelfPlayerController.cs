@@ -111,13 +111,13 @@ public class SelfPlayerController : PlayerController
             Debug.Log("攻击");
             //寻找最近的敌方unit
             UnitEntity playerUnit = GameManager.Instance.mPlayerUnit;
-            UnitEntity enemyUnit = BattleContext.Instance.FindNearUnit(playerUnit, GroupType.EnemyTeam, 2f);
+            UnitEntity enemyUnit = BattleContext.Instance.FindNearUnit(playerUnit, GroupType.EnemyTeam, mAttackSearchRange);
             if (enemyUnit!= null)
             {
-                Vector3 v3 = enemyUnit.mPosition - playerUnit.mPosition;
-                if (v3 != Vector3.zero)
+                Vector3 dir = enemyUnit.mPosition - playerUnit.mPosition;
+                if (dir != Vector3.zero)
                 {
-                    float angle = MathHelper.GetRotationByDirection(v3);
+                    float angle = MathHelper.GetRotationByDirection(dir);
                     playerUnit.mUnitViewComponent.SetRotation(angle);
                 }
             }

@@ -40,20 +40,20 @@ public class ShowDamage : ShowBattleInfo
             damageTemplate = mDamage;
         }
 
-        Text mDamageText = GameObject.Instantiate(damageTemplate);
-        mDamageText.transform.SetParent(damageTemplate.transform.parent);
+        Text damageText = GameObject.Instantiate(damageTemplate);
+        damageText.transform.SetParent(damageTemplate.transform.parent);
         // The clone starts at zero scale so the first tween grows it into view. Its position is
         // set after parenting so it lands in the parent's space.
-        mDamageText.transform.localScale = Vector3.zero;
-        mDamageText.transform.localPosition = localPoint;
-        mDamageText.gameObject.SetActive(true);
-        mDamageText.text = damage.ToString();
+        damageText.transform.localScale = Vector3.zero;
+        damageText.transform.localPosition = localPoint;
+        damageText.gameObject.SetActive(true);
+        damageText.text = damage.ToString();
         Sequence sequence = DOTween.Sequence();
-        sequence.Append(mDamageText.transform.DOScale(1, 0.5f));
-        sequence.Append(mDamageText.DOFade(0, 0.5f));
+        sequence.Append(damageText.transform.DOScale(1, 0.5f));
+        sequence.Append(damageText.DOFade(0, 0.5f));
         sequence.AppendCallback(() =>
         {
-            GameObject.Destroy(mDamageText.gameObject);
+            GameObject.Destroy(damageText.gameObject);
         });
         
     }

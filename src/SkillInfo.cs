@@ -13,7 +13,7 @@ public class SkillInfo
         mDatas.Clear();
         foreach (string file in ResourceManager.Instance.GetFileList("Data/Skill/"))
         {
-            var data = ResourceManager.Instance.LoadResource(file, typeof(SkillDataObject)) as SkillDataObject;
+            var data = ResourceManager.Instance.LoadResource<SkillDataObject>(file);
             if (data != null)
             {
                 mDatas[data.Id] = data;

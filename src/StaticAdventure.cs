@@ -15,8 +15,7 @@ public class StaticAdventure
         for (int i = 0; i < rowCount; ++i)
         {
             var source = reader.GetRow(i);
-            var data = new Static_Adventure_t(ref source);
-            mDatas.Add(data);
+            mDatas.Add(new Static_Adventure_t(ref source));
         }
         return true;
     }

@@ -102,11 +102,11 @@ public class StaticConfig
     /// <returns></returns>
     public List<string> GetStringArrayDataById(string id)
     {
-        List<string> longs = new List<string>();
+        List<string> strings = new List<string>();
         string data = GetDataById(id);
         if (string.IsNullOrEmpty(data))
         {
-            return longs;
+            return strings;
         }
 
         return new List<string>(data.Split(';'));

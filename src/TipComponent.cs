@@ -72,9 +72,9 @@ public class TipComponent : MonoBehaviour
 
             for (int i = 0; i < mTipPrefabObjects.Count - 1; i++)
             {
-                var tt = mTipPrefabObjects[i];
-                Vector3 localPosition = tt.transform.localPosition;
-                tt.transform.localPosition = new Vector3(localPosition.x, localPosition.y + offY, localPosition.z);
+                var tip = mTipPrefabObjects[i];
+                Vector3 localPosition = tip.transform.localPosition;
+                tip.transform.localPosition = new Vector3(localPosition.x, localPosition.y + offY, localPosition.z);
             }
         }
     }

@@ -109,7 +109,7 @@ public class WorldTimeManager : MonoBehaviour {
 
 		try {
 			byte[] timeData = new byte[48];
-			timeData[0] = 027;
+			timeData[0] = 0x1B;
 			IPEndPoint ipEndPoint = new IPEndPoint(Dns.GetHostEntry(server).AddressList[0], 123);
 			using Socket socket = new Socket(ipEndPoint.AddressFamily, SocketType.Dgram, ProtocolType.Udp);
 			socket.ReceiveTimeout = 3000 + 1000;
