@@ -54,8 +54,7 @@ public class FoundationTests
         TestEnv.Fresh();
         var scheduler = SchedulerManager.Instance;
         int twice = 0, once = 0, forever = 0;
-        System.Action loop = () => twice++;
-        scheduler.Scheduler(loop, 1f, 1);
+        scheduler.Scheduler(() => twice++, 1f, 1);
         scheduler.SchedulerOnce(() => once++, 0.5f);
         System.Action endless = scheduler.Scheduler(() => forever++, 1f);
         for (int i = 0; i < 10; i++)
@@ -80,7 +79,6 @@ public class FoundationTests
         var manager = MessageManager.GetInstance();
         var first = new MessageLog { Name = "a:" };
         var second = new MessageLog { Name = "b:" };
-        var order = new List<string>();
         manager.AddListener("r", first);
         manager.AddListener("r", second);
         manager.AddListener("r", first);

@@ -233,7 +233,7 @@ public class HomeTests
     [Fact]
     public void TaskInfoRefusesALockedStageAndOkStartsTheChosenOne()
     {
-        UserModel user = Home();
+        Home();
         Open<TaskDialog>(() => Hud("task"));
         var items = GameRun.Find<TaskDialog>().GetComponentsInChildren<TaskItemCtrl>();
         Assert.Equal(2, items.Length);

@@ -26,14 +26,14 @@ public class StartTests
         Config.VERSION_LANGUARE = "EN";
         System.Environment.SetEnvironmentVariable("UNITY_SYSTEM_LANGUAGE", "ChineseSimplified");
         GameRun.Start();
-        int best = 0;
+        bool sawFull = false;
         Assert.True(GameRun.StepUntil(() =>
         {
             var loading = GameRun.Find<LoadingComponent>();
-            if (loading != null && loading.mProgress.percentText.text == "100%") best = 100;
+            if (loading != null && loading.mProgress.percentText.text == "100%") sawFull = true;
             return GameRun.Find<LoginDialog>() != null;
         }));
-        Assert.Equal(100, best);
+        Assert.True(sawFull);
         Assert.Empty(EngineLoop.Exceptions);
         System.Environment.SetEnvironmentVariable("UNITY_SYSTEM_LANGUAGE", null);
         Assert.Equal("ZH", Config.VERSION_LANGUARE);

@@ -118,7 +118,7 @@ public static class GameRun
     {
         for (int i = 0; i < maxFrames && !done(); i++)
         {
-            EngineLoop.Step(1 / 60f);
+            EngineLoop.Step(TestUnits.Frame);
         }
         return done();
     }

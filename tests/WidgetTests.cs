@@ -64,13 +64,13 @@ public class WidgetTests
         anim.Play("hit", false);
         Assert.True(go.activeSelf);
         EngineLoop.Step(0.1f);
-        SpriteRenderer sprite = go.GetComponent<SpriteRenderer>();
-        Assert.Same(Frames[2], sprite.sprite);
+        SpriteRenderer renderer = go.GetComponent<SpriteRenderer>();
+        Assert.Same(Frames[2], renderer.sprite);
         EngineLoop.Step(0.05f);
         Assert.False(anim.IsPlaying());
-        Assert.Same(Frames[2], sprite.sprite);
+        Assert.Same(Frames[2], renderer.sprite);
         anim.SetFrame("hit", 1);
-        Assert.Same(Frames[1], sprite.sprite);
+        Assert.Same(Frames[1], renderer.sprite);
     }
 
     [Fact]
@@ -199,13 +199,12 @@ public class WidgetTests
     {
         TestEnv.Fresh();
         var bomb = new GameObject("Bomb").AddComponent<EffectBomb>();
-        GameObject go = bomb.gameObject;
         bomb.mBgObj = new GameObject("Bg");
         bomb.mProgressSprite = new GameObject("Progress").AddComponent<SpriteRenderer>();
         bomb.mBombEffect = new GameObject("Boom");
         bomb.mBombEffect.SetActive(false);
         bomb.InitEffect(new EffectConfig { Scale = 2 }, null, null, Vector3.zero);
-        Assert.Equal(new Vector3(2, 2, 1), go.transform.localScale);
+        Assert.Equal(new Vector3(2, 2, 1), bomb.transform.localScale);
 
         EngineLoop.Step(1f);
         Assert.Equal(270f, bomb.mProgressSprite.material.GetFloat("_Arc1"));

@@ -47,7 +47,7 @@ public class WorldTimeTests : IDisposable
     public void WithNtpCheckOffWorldTimeIsLocalTime()
     {
         WorldTimeManager manager = Query(false);
-        Run(1 / 60f, 300);
+        Run(TestUnits.Frame, 300);
         Assert.True(Math.Abs(mResult.Value - Utils.TimestampNow()) < 1000);
         Assert.True(Math.Abs(manager.TimestampNow() - Utils.TimestampNow()) < 1000);
         Assert.True(manager.IsWorldTimeSafe());
@@ -86,7 +86,7 @@ public class WorldTimeTests : IDisposable
             thread.IsBackground = true;
             thread.Start();
             WorldTimeManager manager = Query(true, server);
-            Run(1 / 60f, 300);
+            Run(TestUnits.Frame, 300);
             thread.Join(6000);
 
             Assert.True(Math.Abs(mResult.Value - Utils.TimestampNow() - 3600 * 1000L) < 1000);
