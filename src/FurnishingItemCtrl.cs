@@ -79,11 +79,7 @@ public class FurnishingItemCtrl : MonoBehaviour
         UserModel.Instance.mGold -= data.CostGold;
         
         UserModel.Instance.UpdateFurnishings(mFurnishID, level);
-        ShowInfo(mFurnishID, level);
-        if (StaticDataInterface.Furnitures.GetFurnitureDatasByIDAndLevel(mFurnishID, level + 1) == null)
-        {
-            mLevelUpRoot.SetActive(false);
-        }
+        InitItem(mFurnishID, level, mAction);
 
         Image effectImage = Instantiate(mEffect);
         effectImage.transform.SetParent(mEffect.transform.parent);
